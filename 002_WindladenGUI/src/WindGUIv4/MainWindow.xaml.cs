@@ -130,7 +130,7 @@ namespace WindGUIv4
                             ModulViewModel MVNew = (ModulViewModel)e.OriginalSource; ;
                             // Each target's sync flag is cleared before it receives the copied
                             // table.
-                            vm._routingsSynced.status = false;
+                            vm._routingsSynced.A = false;
                             vm._CopiedRoutingTable = MVNew._CopiedRoutingTable;
                             vm.CanAddRoutings = true;
                         }

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Data;
-using static WindGUIv4.UTILITIES;
+using WindGUIv4.UTILITIES;
 
 namespace WindladenGUI
 {
@@ -1471,8 +1471,14 @@ namespace WindladenGUI
                 }
             }
 
+            /// <summary>
+            /// Raised with the changed item as sender and its own arguments, before the Reset.
+            /// </summary>
+            public event PropertyChangedEventHandler ItemPropertyChanged;
+
             private void item_PropertyChanged(object sender, PropertyChangedEventArgs e)
             {
+                ItemPropertyChanged?.Invoke(sender, e);
                 // invoke a collection change.
                 System.Collections.Specialized.NotifyCollectionChangedEventArgs reset = new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Reset);
                 // Any property change of any item raises Reset. Listeners must treat that as a

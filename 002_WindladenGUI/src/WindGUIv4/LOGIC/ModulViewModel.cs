@@ -169,8 +169,8 @@ namespace WindGUIv4.LOGIC
         public ICommand CommandConfigurationPageCopy { get; set; }
         public ICommand CommandConfigurationPageInsert { get; set; }
 
-        public ObservableCollectionExtended<ruleDataGrid> _RoutingTable { get; set; }
-        public ObservableCollectionExtended<ruleDataGrid> _CopiedRoutingTable { get; set; }
+        public ObservableCollectionWithItemNotify<ruleDataGrid> _RoutingTable { get; set; }
+        public ObservableCollectionWithItemNotify<ruleDataGrid> _CopiedRoutingTable { get; set; }
         public ruleDataGrid _ServiceRouting { get; set; }
         public bool _isSettingsCopied { get; set; }
         public bool _isRouteCopied { get; set; }
@@ -764,8 +764,8 @@ namespace WindGUIv4.LOGIC
             _uniDecoderMode = (ruleDataGrid)_copyConfiguration.Parameter.Clone();
             // After the local values are replaced, the flags, modus and MIDI parameters are sent
             // to the module.
-            sendBoolPropertyToModul(_ano, EnumWind.eWindData.MODULE_ANO_BOOL);
-            sendBoolPropertyToModul(_nOffS, EnumWind.eWindData.MODULE_STRICT_BOOL);
+            sendBoolPropertyToModul(_ano, EnumWind.eWindData.E_CONFIG_ALLNOTESOFF);
+            sendBoolPropertyToModul(_nOffS, EnumWind.eWindData.E_CONFIG_NOTESTRICT);
             ExecuteCmdModus(null);
             ExecuteCmdMidiParameter(null);
         }
@@ -1047,10 +1047,10 @@ namespace WindGUIv4.LOGIC
         {
             try
             {
-                _NetWork.dataTransfer(EnumWind.eWindData.ROUTING_PROJ_NO, 'W', _projectNo.Text, 25);
-                _NetWork.dataTransfer(EnumWind.eWindData.ROUTING_PROJ_VERS, 'W', _routingVersion.Text, 25);
-                _NetWork.dataTransfer(EnumWind.eWindData.ROUTING_CHEST_NAME, 'W', _chestName.Text, 25);
-                _NetWork.dataTransfer(EnumWind.eWindData.ROUTING_CHEST_NAME, 'R', 0, 0, 0, 0, 25);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_PROJECT_NO, 'W', _projectNo.Text, 25);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_ROUTING_VERS, 'W', _routingVersion.Text, 25);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_MODUL_CHESTNAME, 'W', _chestName.Text, 25);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_MODUL_CHESTNAME, 'R', 0, 0, 0, 0, 25);
 
             }
             catch { }
@@ -1064,10 +1064,10 @@ namespace WindGUIv4.LOGIC
             foreach (ruleDataGrid data in _RoutingTable)
             {
                 generateRouteString(data, j, ref strData);
-                _NetWork.dataTransfer(EnumWind.eWindData.ROUTING, 'W', strData, 40);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_ALL, 'W', strData, 40);
                 j++;
             }
-            _NetWork.dataTransfer(EnumWind.eWindData.ROUTING_SERVICE, 'W', j,0,0,0,5);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_ALL_VALUES, 'W', j,0,0,0,5);
         }
         /// <summary>
         /// The table is cleared before reading, so the download refills it. DownloadFinished is set
@@ -1092,12 +1092,12 @@ namespace WindGUIv4.LOGIC
         }
         private void downloadRoutings()
         {
-            _NetWork.dataTransfer(EnumWind.eWindData.MODULE_ANO_BOOL, 'R', 0, 0, 0, 0, 15);
-            _NetWork.dataTransfer(EnumWind.eWindData.MODULE_THC, 'R', 0, 0, 0, 0, 15);
-            _NetWork.dataTransfer(EnumWind.eWindData.ROUTING_PROJ_NO, 'R', 0, 0, 0, 0, 15);
-            _NetWork.dataTransfer(EnumWind.eWindData.ROUTING_PROJ_VERS, 'R', 0, 0, 0, 0, 15);
-            _NetWork.dataTransfer(EnumWind.eWindData.ROUTING_CHEST_NAME, 'R', 0, 0, 0, 0, 15);
-            _NetWork.dataTransfer(EnumWind.eWindData.ROUTING, 'R', 0, 0, 0, 0, 15);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_CONFIG_ALLNOTESOFF, 'R', 0, 0, 0, 0, 15);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_CONFIG_THC, 'R', 0, 0, 0, 0, 15);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_PROJECT_NO, 'R', 0, 0, 0, 0, 15);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_ROUTING_VERS, 'R', 0, 0, 0, 0, 15);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_MODUL_CHESTNAME, 'R', 0, 0, 0, 0, 15);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_ALL, 'R', 0, 0, 0, 0, 15);
         }
 
 
@@ -1107,18 +1107,18 @@ namespace WindGUIv4.LOGIC
             {
                 _update.isSoloMute = true;
                 soloMuteRouteSelect(true);
-                _NetWork.dataTransfer(EnumWind.eWindData.ROUTING_SERVICE_ROUTE_MASK, 'W', 1, 0, 0, 0, 5);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_MUTE_AND_SOLO_ACTIVE, 'W', 1, 0, 0, 0, 5);
             }
             else if (_SoloMute.Selected == ESOLOMUTE.E_SOLO)
             {
                 _update.isSoloMute = true;
                 soloMuteRouteSelect(false);
-                _NetWork.dataTransfer(EnumWind.eWindData.ROUTING_SERVICE_ROUTE_MASK, 'W', 1, 0, 0, 0, 5);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_MUTE_AND_SOLO_ACTIVE, 'W', 1, 0, 0, 0, 5);
             }
             else if (_SoloMute.Selected == ESOLOMUTE.E_DEACTIVE)
             {
                 _update.isSoloMute = false;
-                _NetWork.dataTransfer(EnumWind.eWindData.ROUTING_SERVICE_ROUTE_MASK, 'W', 0, 0, 0, 0, 5);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_MUTE_AND_SOLO_ACTIVE, 'W', 0, 0, 0, 0, 5);
             }
 
         }
@@ -1147,7 +1147,7 @@ namespace WindGUIv4.LOGIC
                         maskB = maskB | (1 << i);
                 }
             }
-            _NetWork.dataTransfer(EnumWind.eWindData.ROUTING_SERVICE_ROUTE_MASK_LOWER, 'W', 0, maskA, maskB, 0, 5);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_MUTE_AND_SOLO, 'W', 0, maskA, maskB, 0, 5);
         }
         public bool CanExecuteCmdIsSoloMute(object parameter)
         {
@@ -1198,7 +1198,7 @@ namespace WindGUIv4.LOGIC
                     loadTHC(thc);
                 }catch{}
                 try {
-                    sendBoolPropertyToModul(_ano, EnumWind.eWindData.MODULE_ANO_BOOL);
+                    sendBoolPropertyToModul(_ano, EnumWind.eWindData.E_CONFIG_ALLNOTESOFF);
                 } catch { }
                 try {
                     loadRules(recvRules);
@@ -1275,8 +1275,8 @@ namespace WindGUIv4.LOGIC
             pInit = _copyParamSet.pdAi;
             _parameterList.ElementAt(_data._network.CurrentPipe).pdAi = pInit;
             _parameterList.ElementAt(_data._network.CurrentPipe).pdTi = tInit;
-            _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_AI, 'W', _data._network.CurrentPipe, pInit, 0, 0, 10);
-            _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_TI, 'W', _data._network.CurrentPipe, tInit, 0, 0, 10);   
+            _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_AI, 'W', _data._network.CurrentPipe, pInit, 0, 0, 10);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_TI, 'W', _data._network.CurrentPipe, tInit, 0, 0, 10);   
             updateView(_data._network.CurrentPipe);
         }
         public void ExecuteCmdCalibSetIParamBank(object parameter)
@@ -1292,8 +1292,8 @@ namespace WindGUIv4.LOGIC
             {
                 _parameterList.ElementAt(bankNo * 12 + i).pdAi = pInt;
                 _parameterList.ElementAt(bankNo * 12 + i).pdTi = tInt;
-                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_TI, 'W', (bankNo * 12 + i), tInt, 0, 0, 10);
-                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_AI, 'W', (bankNo * 12 + i), pInt, 0, 0, 10);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_TI, 'W', (bankNo * 12 + i), tInt, 0, 0, 10);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_AI, 'W', (bankNo * 12 + i), pInt, 0, 0, 10);
             }
             updateView(_data._network.CurrentPipe);
         }
@@ -1314,22 +1314,22 @@ namespace WindGUIv4.LOGIC
         {
             if (_update.calibrationChirpStatus == false)
             {
-                _NetWork.dataTransfer(EnumWind.eWindData.CALIBRATION_CHIRP_EDIT, 'W', 0, 0, 0, 0, 5);
-                _NetWork.dataTransfer(EnumWind.eWindData.CALIBRATION_CHIRP, 'W', 0, 0, 0, 0, 5);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_SERVICE_ACTIVE, 'W', 0, 0, 0, 0, 5);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_CALIB_CHIRP_ACTIVE, 'W', 0, 0, 0, 0, 5);
                 _update.routingStatus = false;
             }
             else
             {
                 // Chirp edit is turned off while the service route is written, then edit and chirp
                 // are enabled in that order.
-                _NetWork.dataTransfer(EnumWind.eWindData.CALIBRATION_CHIRP_EDIT, 'W', 0, 0, 0, 0, 5);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_SERVICE_ACTIVE, 'W', 0, 0, 0, 0, 5);
                 string strData = "";
                 // Slot 63 is the last index of the 64-entry routing table, and it carries the
                 // service route.
                 generateRouteString(_ServiceRouting, 63, ref strData);
-                _NetWork.dataTransfer(EnumWind.eWindData.ROUTING_SERVICE_PARAMS, 'W', strData, 50);
-                _NetWork.dataTransfer(EnumWind.eWindData.CALIBRATION_CHIRP_EDIT, 'W', 1, 0, 0, 0, 5);
-                _NetWork.dataTransfer(EnumWind.eWindData.CALIBRATION_CHIRP, 'W', 1, 0, 0, 0, 5);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_SERVICE_ROUTE, 'W', strData, 50);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_SERVICE_ACTIVE, 'W', 1, 0, 0, 0, 5);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_CALIB_CHIRP_ACTIVE, 'W', 1, 0, 0, 0, 5);
                 _update.routingStatus = true;
             }
             // Entering or leaving chirp calibration discards any copied pipe settings.
@@ -1357,9 +1357,9 @@ namespace WindGUIv4.LOGIC
             _parameterList.ElementAt(_data._network.CurrentPipe).pdTi = tInit;
             _parameterList.ElementAt(_data._network.CurrentPipe).pdAi = pInit;
             _parameterList.ElementAt(_data._network.CurrentPipe).pdAr = repRel;
-            _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_TI, 'W', _data._network.CurrentPipe, tInit, 0, 0, 10);
-            _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_AI, 'W', _data._network.CurrentPipe, pInit, 0, 0, 10);
-            _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_AR, 'W', _data._network.CurrentPipe, repRel, 0, 0, 10);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_TI, 'W', _data._network.CurrentPipe, tInit, 0, 0, 10);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_AI, 'W', _data._network.CurrentPipe, pInit, 0, 0, 10);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_AR, 'W', _data._network.CurrentPipe, repRel, 0, 0, 10);
             updateView(_data._network.CurrentPipe);
         }
         public void ExecuteCmdCalibSetChirpBank(object parameter)
@@ -1375,9 +1375,9 @@ namespace WindGUIv4.LOGIC
                 _parameterList.ElementAt(bankNo * 12 + i).pdTi = tInit;
                 _parameterList.ElementAt(bankNo * 12 + i).pdAi = pInit;
                 _parameterList.ElementAt(bankNo * 12 + i).pdAr = repRel;
-                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_TI, 'W', (bankNo * 12 + i), tInit, 0, 0, 10);
-                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_AI, 'W', (bankNo * 12 + i), pInit, 0, 0, 10);
-                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_AR, 'W', (bankNo * 12 + i), repRel, 0, 0, 10);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_TI, 'W', (bankNo * 12 + i), tInit, 0, 0, 10);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_AI, 'W', (bankNo * 12 + i), pInit, 0, 0, 10);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_AR, 'W', (bankNo * 12 + i), repRel, 0, 0, 10);
             }
             updateView(_data._network.CurrentPipe);
 
@@ -1387,12 +1387,12 @@ namespace WindGUIv4.LOGIC
         {
             if (_update.calibrationChirpAuto == true)
             {
-                _NetWork.dataTransfer(EnumWind.eWindData.CLC_CALIBRATION_ENABLE, 'W', 1, 0, 0, 0, 5);
-                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_CALIB_SELECTED_PIPE, 'W', _data._network.CurrentPipe, 0, 0, 0, 5);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_CALIB_INTERACTIVE_ACTIVE, 'W', 1, 0, 0, 0, 5);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_PIPE_NO, 'W', _data._network.CurrentPipe, 0, 0, 0, 5);
             }
             else
             {
-                _NetWork.dataTransfer(EnumWind.eWindData.CLC_CALIBRATION_ENABLE, 'W', 0, 0, 0, 0, 5);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_CALIB_INTERACTIVE_ACTIVE, 'W', 0, 0, 0, 0, 5);
             }
             // The current pipe's repetition amplitude is stored as its calibration value.
             _parameterList.ElementAt(_data._network.CurrentPipe).pdCalib = _parameterList.ElementAt(_data._network.CurrentPipe).pdAr;
@@ -1446,8 +1446,8 @@ namespace WindGUIv4.LOGIC
             {
                 _parameterList.ElementAt(bankNo * 12 + i).pdStak = stak;
                 _parameterList.ElementAt(bankNo * 12 + i).pdRepi = rep;
-                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_STACK, 'W', (bankNo * 12 + i), stak, 0, 0, 10);
-                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_REPI, 'W', (bankNo * 12 + i), rep, 0, 0, 10);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_STAK, 'W', (bankNo * 12 + i), stak, 0, 0, 10);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_REP, 'W', (bankNo * 12 + i), rep, 0, 0, 10);
             }
             updateView(_data._network.CurrentPipe);
         }
@@ -1493,22 +1493,22 @@ namespace WindGUIv4.LOGIC
                 // The module takes the calibration tone divided by 4; the default tone 60 is sent
                 // as 15.
                 int dta = _calibrationTon / 4;
-                if (_update.calibMode == ECALIBTON.E_CALIBTONSTACKATO)
+                if (_update.calibMode == ECALIBTON.E_CALIBTONPAUSE)
                 {
-                    _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_CALIB_STACCATO, 'W', 1, dta, 0, 0, 5);
+                    _NetWork.dataTransfer(EnumWind.eWindData.E_CALIB_REACT_PAUSE_ACTIVE, 'W', 1, dta, 0, 0, 5);
 
 
                 }
                 else if (_update.calibMode == ECALIBTON.E_CALIBTONREPI)
                 {
-                    _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_CALIB_REPETITION, 'W', 1, dta, 0, 0, 5);
+                    _NetWork.dataTransfer(EnumWind.eWindData.E_CALIB_REACT_PULSE_ACTIVE, 'W', 1, dta, 0, 0, 5);
                 }
-                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_CALIB_SELECTED_PIPE, 'W', _data._network.CurrentPipe, 0, 0, 0, 5);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_PIPE_NO, 'W', _data._network.CurrentPipe, 0, 0, 0, 5);
             }
             else
             {
-                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_CALIB_STACCATO, 'W', 0, 0, 0, 0, 5);
-                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_CALIB_REPETITION, 'W', 0, 0, 0, 0, 5);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_CALIB_REACT_PAUSE_ACTIVE, 'W', 0, 0, 0, 0, 5);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_CALIB_REACT_PULSE_ACTIVE, 'W', 0, 0, 0, 0, 5);
             }
         }
         public bool CanExecuteCmdCalibTonExclusive(object parameter)
@@ -1529,8 +1529,8 @@ namespace WindGUIv4.LOGIC
             int bankNo = _data._network.CurrentPipe / 12;
             if (_update.isConnected == true)
             {
-                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_CALIB_SELECTED_PIPE, 'W', _data._network.CurrentPipe, 0, 0, 0, 0);
-                _NetWork.dataTransfer(EnumWind.eWindData.CLC_PWM, 'W', dta16BitMsb, 0, 0, 0, 0);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_PIPE_NO, 'W', _data._network.CurrentPipe, 0, 0, 0, 0);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_CALIB_REACT_VALUE, 'W', dta16BitMsb, 0, 0, 0, 0);
             }
         }
         public void ExecuteCmdCalibTonMode(object parameter)
@@ -1538,16 +1538,16 @@ namespace WindGUIv4.LOGIC
             int dta = _calibrationTon / 4;
             if ((_update.calibrationTonStatus == true) && (_update.isConnected))
             {
-                if (_update.calibMode == ECALIBTON.E_CALIBTONSTACKATO)
+                if (_update.calibMode == ECALIBTON.E_CALIBTONPAUSE)
                 {
-                    _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_CALIB_STACCATO, 'W', 1, dta, 0, 0, 5);
+                    _NetWork.dataTransfer(EnumWind.eWindData.E_CALIB_REACT_PAUSE_ACTIVE, 'W', 1, dta, 0, 0, 5);
 
                 }
                 else if (_update.calibMode == ECALIBTON.E_CALIBTONREPI)
                 {
-                    _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_CALIB_REPETITION, 'W', 1, dta, 0, 0, 5);
+                    _NetWork.dataTransfer(EnumWind.eWindData.E_CALIB_REACT_PULSE_ACTIVE, 'W', 1, dta, 0, 0, 5);
                 }
-                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_CALIB_SELECTED_PIPE, 'W', _data._network.CurrentPipe, 0, 0, 0,5);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_PIPE_NO, 'W', _data._network.CurrentPipe, 0, 0, 0,5);
             }
         }
         #region implementing the command interface.
@@ -1559,7 +1559,7 @@ namespace WindGUIv4.LOGIC
         {
             if (_update.routingStatus == false)
             {
-                _NetWork.dataTransfer(EnumWind.eWindData.CALIBRATION_CHIRP_EDIT, 'W', 0, 0, 0, 0, 0);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_SERVICE_ACTIVE, 'W', 0, 0, 0, 0, 0);
                 return;
             }
             NewRuleWindow rule_service = new NewRuleWindow(_ServiceRouting, _extMidi.A, true, false);
@@ -1570,8 +1570,8 @@ namespace WindGUIv4.LOGIC
                 _ServiceRouting = rule_service.returnData;
                 string strData = "";
                 generateRouteString(_ServiceRouting, 63, ref strData);
-                _NetWork.dataTransfer(EnumWind.eWindData.ROUTING_SERVICE_PARAMS, 'W', strData, 50);
-                _NetWork.dataTransfer(EnumWind.eWindData.CALIBRATION_CHIRP_EDIT, 'W', 1, 0, 0, 0, 5);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_SERVICE_ROUTE, 'W', strData, 50);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_SERVICE_ACTIVE, 'W', 1, 0, 0, 0, 5);
             }
             else
             {
@@ -1597,53 +1597,53 @@ namespace WindGUIv4.LOGIC
                 int channel = int.Parse(_uniDecoderMode.dgRecvChn);
                 channel--;
                 if (_update.isConnected && _modulHexSW == 6)
-                    _NetWork.dataTransfer(EnumWind.eWindData.MODULE_MIDI_CHANNEL, 'W', 1, channel, 0, 0, 5);
+                    _NetWork.dataTransfer(EnumWind.eWindData.E_CONFIG_MIDI_CHN, 'W', 1, channel, 0, 0, 5);
             }
             catch { }
             try
             {
                 int startNote = int.Parse(_uniDecoderMode.dgStartNote);
                 if (_update.isConnected && _modulHexSW == 6)
-                    _NetWork.dataTransfer(EnumWind.eWindData.MODULE_MIDI_START_NOTE, 'W', 1, startNote, 0, 0, 5);
+                    _NetWork.dataTransfer(EnumWind.eWindData.E_CONFIG_FIRST_NOTE, 'W', 1, startNote, 0, 0, 5);
             }
             catch { }
             try
             {
                 int playMode = int.Parse(_uniDecoderMode.dgPlayMode);
                 if (_update.isConnected && _modulHexSW == 6)
-                    _NetWork.dataTransfer(EnumWind.eWindData.MODULE_MIDI_PLAYMODE, 'W', 1, playMode, 0, 0, 5);
+                    _NetWork.dataTransfer(EnumWind.eWindData.E_CONFIG_PLYMODE_PITCH, 'W', 1, playMode, 0, 0, 5);
             }
             catch { }
         }
         public void ExecuteCmdGlobalAllNotesOff(object parameter)
         {
-            if (_GlobalAllNotesOff.Selected == EGLOBALNOTESOFF.E_ACTIVE)
+            if (_GlobalAllNotesOff.Selected == ERESETALLNOTESOFF.ACTIVE)
             {
-                _NetWork.dataTransfer(EnumWind.eWindData.MODULE_GLOBAL_ALL_NOTES_OFF, 'W', 1, 0, 0, 0, 5);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_GLOBALALLNOTESOFF, 'W', 1, 0, 0, 0, 5);
             }
             else
             {
-                _NetWork.dataTransfer(EnumWind.eWindData.MODULE_GLOBAL_ALL_NOTES_OFF, 'W', 0, 0, 0, 0, 5);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_GLOBALALLNOTESOFF, 'W', 0, 0, 0, 0, 5);
             }
         }
         public void ExecuteCmdANO(object parameter)
         {
-            sendBoolPropertyToModul(_ano, EnumWind.eWindData.MODULE_ANO_BOOL);
+            sendBoolPropertyToModul(_ano, EnumWind.eWindData.E_CONFIG_ALLNOTESOFF);
         }
         public void ExecuteCmdNoffStrict(object parameter)
         {
-            sendBoolPropertyToModul(_nOffS, EnumWind.eWindData.MODULE_STRICT_BOOL);
+            sendBoolPropertyToModul(_nOffS, EnumWind.eWindData.E_CONFIG_NOTESTRICT);
         }
         public void ExecuteCmdModus(object parameter)
         {
-            _NetWork.dataTransfer(EnumWind.eWindData.MODULE_MODI_FX, 'W', 0, modusNetTx(), 0, 0, 5);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_CONFIG_MODUS, 'W', 0, modusNetTx(), 0, 0, 5);
         }
         public void ExecuteCmdDynamicFunc(object parameter)
         {
             // Ramp and damp are sent as their enum values. Visibility is refreshed because the
             // curve images depend on them.
-            _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_RAMP, 'W', _data._network.CurrentPipe, (int)_para.pdRamp, 0, 0, 5);
-            _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_DAMP, 'W', _data._network.CurrentPipe, (int)_para.pdDamp, 0, 0, 5);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_DYN_MODE_RAMP, 'W', _data._network.CurrentPipe, (int)_para.pdRamp, 0, 0, 5);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_DYN_MODE_DAMP, 'W', _data._network.CurrentPipe, (int)_para.pdDamp, 0, 0, 5);
             changeVisibilityBasedOnModus();
         }
         public bool CanExecuteCmdDynamic(object parameter)
@@ -1737,7 +1737,7 @@ namespace WindGUIv4.LOGIC
             }
             _parameterList[pipe] = localCopy.Clone();
             // Sends the whole pipe as one packed message in the current layout.
-            _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_SINGLE_PIPE, 'W', singlePipeParamToString(pipe, HasExtendedParameters), 50);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_ALL_SINGLE_PIPE, 'W', singlePipeParamToString(pipe, HasExtendedParameters), 50);
             updateView(pipe);
         }
         public void ExecuteCmdCopyToBank(object parameter)
@@ -1780,7 +1780,7 @@ namespace WindGUIv4.LOGIC
                 }
                 // A clone is stored so that list entries never share one object.
                 _parameterList[(pipeStrt * 12) + i] = localCopy.Clone();
-                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_SINGLE_PIPE, 'W', singlePipeParamToString((pipeStrt * 12) + i, HasExtendedParameters), 50);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_ALL_SINGLE_PIPE, 'W', singlePipeParamToString((pipeStrt * 12) + i, HasExtendedParameters), 50);
 
             }
             updateView(_data._network.CurrentPipe);
@@ -1846,7 +1846,7 @@ namespace WindGUIv4.LOGIC
                             localCopy.pdDamp = _parameterList[i].pdDamp;
                         }
                         _parameterList[i] = localCopy.Clone();
-                        _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_SINGLE_PIPE, 'W', singlePipeParamToString(i, HasExtendedParameters), 50);
+                        _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_ALL_SINGLE_PIPE, 'W', singlePipeParamToString(i, HasExtendedParameters), 50);
                     }
                     System.Threading.Thread.Sleep(2000);
 
@@ -1878,7 +1878,7 @@ namespace WindGUIv4.LOGIC
                 // The flag is set before the disconnect event, so handlers can tell this
                 // disconnect follows a reset.
                 IsForcedReset = true;
-                _NetWork.dataTransfer(EnumWind.eWindData.DEFAULTS, 'W', 1, 0, 0, 0, 0);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_MODUL_RESET, 'W', 1, 0, 0, 0, 0);
                 OnCommandDisconnect("DISCONNECT");
 
             }
@@ -1886,8 +1886,8 @@ namespace WindGUIv4.LOGIC
         public void ExecuteCmdModulSave(object parameter)
         {
             // The version is written before the EEPROM save command.
-            _NetWork.dataTransfer(EnumWind.eWindData.VERSION, 'W', (string)null, 20);
-            _NetWork.dataTransfer(EnumWind.eWindData.SAVE_TO_EEPROM, 'W', 1, 0, 0, 0, 0);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_FILE_TOUCH_DATE, 'W', (string)null, 20);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_FILE_SAVE, 'W', 1, 0, 0, 0, 0);
 
             string msg;
             string titel;
@@ -2031,14 +2031,14 @@ namespace WindGUIv4.LOGIC
             {
                 // Modus and flag settings are sent first, then the 96 pipes go out on a background
                 // task. Afterwards the selection returns to pipe 0.
-                _NetWork.dataTransfer(EnumWind.eWindData.MODULE_MODI_FX, 'W', 0, modusNetTx(), 0, 0, 5);
-                sendBoolPropertyToModul(_ano, EnumWind.eWindData.MODULE_ANO_BOOL);
-                sendBoolPropertyToModul(_nOffS, EnumWind.eWindData.MODULE_STRICT_BOOL);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_CONFIG_MODUS, 'W', 0, modusNetTx(), 0, 0, 5);
+                sendBoolPropertyToModul(_ano, EnumWind.eWindData.E_CONFIG_ALLNOTESOFF);
+                sendBoolPropertyToModul(_nOffS, EnumWind.eWindData.E_CONFIG_NOTESTRICT);
                 Task.Run(() =>
                 {
                     for (int i = 0; i < 96; i++)
                     {
-                        _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_SINGLE_PIPE, 'W', singlePipeParamToString(i, HasExtendedParameters), 40);
+                        _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_ALL_SINGLE_PIPE, 'W', singlePipeParamToString(i, HasExtendedParameters), 40);
                     }
 
                     _data._network.CurrentPipe = 0;
@@ -2056,12 +2056,12 @@ namespace WindGUIv4.LOGIC
             // strict note-off commands.
             if ((parameter as ToggleButton).IsChecked == true)
             {
-                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_DECODE, 'W', 1, 0, 0, 0, 0);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_DYN_ACTIVE, 'W', 1, 0, 0, 0, 0);
                 _update.dynamicStatus = false;
             }
             else
             {
-                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_DECODE, 'W', 0, 0, 0, 0, 0);
+                _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_DYN_ACTIVE, 'W', 0, 0, 0, 0, 0);
                 _update.dynamicStatus = true;
             }
         }
@@ -2123,10 +2123,10 @@ namespace WindGUIv4.LOGIC
                 act_pipe = pipeBank * 12;
             }
             _data._network.CurrentPipe = act_pipe;
-            _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_CALIB_SELECTED_PIPE, 'W', act_pipe, 0, 0, 0, 10);
-            _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_CALIB_SELECTED_PIPE, 'W', act_pipe, 0, 0, 0, 10);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_PIPE_NO, 'W', act_pipe, 0, 0, 0, 10);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_PIPE_NO, 'W', act_pipe, 0, 0, 0, 10);
             // Reads the newly selected pipe's parameters back from the module.
-            _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_SINGLE_PIPE, 'R', act_pipe, 0, 0, 0, 10);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_ALL_SINGLE_PIPE, 'R', act_pipe, 0, 0, 0, 10);
             changeVisibilityBasedOnModus();
             _text.setNumber(_data._network.CurrentPipe);
         }
@@ -2301,7 +2301,7 @@ namespace WindGUIv4.LOGIC
                 // Tags 14..21 are the eight THC sliders, and any of them resends the full THC set.
                 if (tag >= 14 && tag <= 21)
                 {
-                    _NetWork.dataTransfer(EnumWind.eWindData.MODULE_THC, 'W', _thc.ThcToString(_thc), 0);
+                    _NetWork.dataTransfer(EnumWind.eWindData.E_CONFIG_THC, 'W', _thc.ThcToString(_thc), 0);
 
                 }
                 else
@@ -2322,14 +2322,14 @@ namespace WindGUIv4.LOGIC
                             if ((EMODUS)currMod == EMODUS.E_MDYNAMIC)
                             {
                                 _parameterList[_data._network.CurrentPipe].pdAr = dta16Bit;
-                                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_AR, 'W', _data._network.CurrentPipe, dta16Bit, 0, 0, 0);
+                                _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_AR, 'W', _data._network.CurrentPipe, dta16Bit, 0, 0, 0);
                             }
                             else
                             {
                                 _parameterList[_data._network.CurrentPipe].pdAr = dta16Bit;
-                                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_AR, 'W', _data._network.CurrentPipe, dta16Bit, 0, 0, 0);
+                                _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_AR, 'W', _data._network.CurrentPipe, dta16Bit, 0, 0, 0);
                                 _parameterList[_data._network.CurrentPipe].pdAs = dta16Bit;
-                                _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_AS, 'W', _data._network.CurrentPipe, dta16Bit, 0, 0, 0);
+                                _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_AS, 'W', _data._network.CurrentPipe, dta16Bit, 0, 0, 0);
                             }
                         }
                     }
@@ -2347,18 +2347,18 @@ namespace WindGUIv4.LOGIC
         {
             // Chirp, calibration switch and solo/mute are turned off before the disconnect event
             // is raised, so the module is not left in one of those states.
-            _NetWork.dataTransfer(EnumWind.eWindData.CALIBRATION_CHIRP_EDIT, 'W', 0, 0, 0, 0, 5);
-            _NetWork.dataTransfer(EnumWind.eWindData.CALIBRATION_CHIRP, 'W', 0, 0, 0, 0, 5);
-            _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_CALIB_SWITCH, 'W', 0, 0, 0, 0, 5);
-            _NetWork.dataTransfer(EnumWind.eWindData.ROUTING_SERVICE_ROUTE_MASK, 'W', 0, 0, 0, 0, 5); //Disable SoloMute
+            _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_SERVICE_ACTIVE, 'W', 0, 0, 0, 0, 5);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_CALIB_CHIRP_ACTIVE, 'W', 0, 0, 0, 0, 5);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_CALIB_ALL_ACTIVE, 'W', 0, 0, 0, 0, 5);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_MUTE_AND_SOLO_ACTIVE, 'W', 0, 0, 0, 0, 5); //Disable SoloMute
             OnCommandDisconnect("DISCONNECT");
         }
         public void StopAllCalibrations()
         {
-            _NetWork.dataTransfer(EnumWind.eWindData.CALIBRATION_CHIRP_EDIT, 'W', 0, 0, 0, 0, 5);
-            _NetWork.dataTransfer(EnumWind.eWindData.CALIBRATION_CHIRP, 'W', 0, 0, 0, 0, 5);
-            _NetWork.dataTransfer(EnumWind.eWindData.PARAMETER_CALIB_SWITCH, 'W', 0, 0, 0, 0, 5);
-            _NetWork.dataTransfer(EnumWind.eWindData.ROUTING_SERVICE_ROUTE_MASK, 'W', 0, 0, 0, 0, 5); //Disable SoloMute
+            _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_SERVICE_ACTIVE, 'W', 0, 0, 0, 0, 5);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_CALIB_CHIRP_ACTIVE, 'W', 0, 0, 0, 0, 5);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_CALIB_ALL_ACTIVE, 'W', 0, 0, 0, 0, 5);
+            _NetWork.dataTransfer(EnumWind.eWindData.E_RULES_MUTE_AND_SOLO_ACTIVE, 'W', 0, 0, 0, 0, 5); //Disable SoloMute
 
             // The same messages as disconnect, plus the local status flags are cleared so the
             // command states match the module.
@@ -2407,13 +2407,13 @@ namespace WindGUIv4.LOGIC
             CanAddSettings = false;
             _isRouteCopied = false;
             _isRouteSelected = false;
-            _CopiedRoutingTable = new ObservableCollectionExtended<ruleDataGrid>();
+            _CopiedRoutingTable = new ObservableCollectionWithItemNotify<ruleDataGrid>();
             _discoverModul = new List<string>();
             _chestName = new classText("NEW");
             _projectNo = new classText("1");
             _routingVersion = new classText("1");
             _SoloMute = new SoloMute() { Selected = ESOLOMUTE.E_DEACTIVE };
-            _RoutingTable = new ObservableCollectionExtended<ruleDataGrid>();
+            _RoutingTable = new ObservableCollectionWithItemNotify<ruleDataGrid>();
             _GlobalAllNotesOff = new GlobalAllNotesOff() { Visible = false };
             // The default calibration tone is 60, which is sent as 60 / 4 = 15.
             _calibTon = 60;
@@ -2502,7 +2502,7 @@ namespace WindGUIv4.LOGIC
             _projectNo = new classText();
             _routingVersion = new classText();
             _SoloMute = new SoloMute() { Selected = ESOLOMUTE.E_DEACTIVE };
-            _RoutingTable = new ObservableCollectionExtended<ruleDataGrid>();
+            _RoutingTable = new ObservableCollectionWithItemNotify<ruleDataGrid>();
             _GlobalAllNotesOff = new GlobalAllNotesOff() { Visible = false };
             _chestName.Text = "new";
             _projectNo.Text = "1";

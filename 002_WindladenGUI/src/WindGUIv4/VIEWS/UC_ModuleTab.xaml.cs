@@ -413,46 +413,46 @@ namespace WindGUIv4.VIEWS
         {
             switch (paramNo)
             {
-                case eWindData.Ai:
+                case eWindData.E_PARAM_AI:
                     _ViewModel._parameterList.ElementAt(pipeNo).pdAi = value;
                     break;
-                case eWindData.Ti:
+                case eWindData.E_PARAM_TI:
                     _ViewModel._parameterList.ElementAt(pipeNo).pdTi = value;
                     break;
-                case eWindData.Ar:
+                case eWindData.E_PARAM_AR:
                     _ViewModel._parameterList.ElementAt(pipeNo).pdAr = value;
                     break;
-                case eWindData.Tr:
+                case eWindData.E_PARAM_TR:
                     _ViewModel._parameterList.ElementAt(pipeNo).pdTr = value;
                     break;
-                case eWindData.As:
+                case eWindData.E_PARAM_AS:
                     _ViewModel._parameterList.ElementAt(pipeNo).pdAs = value;
                     break;
-                case eWindData.Ts:
+                case eWindData.E_PARAM_TS:
                     _ViewModel._parameterList.ElementAt(pipeNo).pdTs = value;
                     break;
-                case eWindData.Ad:
+                case eWindData.E_PARAM_AD:
                     _ViewModel._parameterList.ElementAt(pipeNo).pdAd = value;
                     break;
-                case eWindData.Td:
+                case eWindData.E_PARAM_TD:
                     _ViewModel._parameterList.ElementAt(pipeNo).pdTd = value;
                     break;
-                case eWindData.Stack:
+                case eWindData.E_PARAM_STAK:
                     _ViewModel._parameterList.ElementAt(pipeNo).pdStak = value;
                     break;
-                case eWindData.Repi:
+                case eWindData.E_PARAM_REP:
                     _ViewModel._parameterList.ElementAt(pipeNo).pdRepi = value;
                     break;
-                case eWindData.VelMin:
+                case eWindData.E_PARAM_VELMIN:
                     _ViewModel._parameterList.ElementAt(pipeNo).pdVelMin = value;
                     break;
-                case eWindData.VelMax:
+                case eWindData.E_PARAM_VELMAX:
                     _ViewModel._parameterList.ElementAt(pipeNo).pdVelMax = value;
                     break;
-                case eWindData.Ramp:
+                case eWindData.E_PARAM_DYN_MODE_RAMP:
                     _ViewModel._parameterList.ElementAt(pipeNo).pdRamp = (EDYNAMIC)value;
                     break;
-                case eWindData.Damp:
+                case eWindData.E_PARAM_DYN_MODE_DAMP:
                     _ViewModel._parameterList.ElementAt(pipeNo).pdDamp = (EDYNAMIC)value;
                     break;
                 default:
@@ -479,44 +479,44 @@ namespace WindGUIv4.VIEWS
             {
                 //4200 02 06 30706838458240110313601500c800c801ff00ff01000000000000001a000000c8003000000000
                 // Ai                 Ar          As          Ad                 Ti          Tr         Ts         Td      Stk Repi VMIN VMAX Ram Damp
-                writeParamToClass(pipeNo, eWindData.Ai, ConvertDualCharToInt16(data.ElementAt(1), data.ElementAt(2)));
-                writeParamToClass(pipeNo, eWindData.Ar, ConvertDualCharToInt16(data.ElementAt(3), data.ElementAt(4)));
-                writeParamToClass(pipeNo, eWindData.As, ConvertDualCharToInt16(data.ElementAt(5), data.ElementAt(6)));
-                writeParamToClass(pipeNo, eWindData.Ad, ConvertDualCharToInt16(data.ElementAt(7), data.ElementAt(8)));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_AI, ConvertDualCharToInt16(data.ElementAt(1), data.ElementAt(2)));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_AR, ConvertDualCharToInt16(data.ElementAt(3), data.ElementAt(4)));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_AS, ConvertDualCharToInt16(data.ElementAt(5), data.ElementAt(6)));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_AD, ConvertDualCharToInt16(data.ElementAt(7), data.ElementAt(8)));
 
-                writeParamToClass(pipeNo, eWindData.Ti, ConvertDualCharToInt16(data.ElementAt(9), data.ElementAt(10)));
-                writeParamToClass(pipeNo, eWindData.Tr, ConvertDualCharToInt16(data.ElementAt(11), data.ElementAt(12)));
-                writeParamToClass(pipeNo, eWindData.Ts, ConvertDualCharToInt16(data.ElementAt(13), data.ElementAt(14)));
-                writeParamToClass(pipeNo, eWindData.Td, ConvertDualCharToInt16(data.ElementAt(15), data.ElementAt(16)));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_TI, ConvertDualCharToInt16(data.ElementAt(9), data.ElementAt(10)));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_TR, ConvertDualCharToInt16(data.ElementAt(11), data.ElementAt(12)));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_TS, ConvertDualCharToInt16(data.ElementAt(13), data.ElementAt(14)));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_TD, ConvertDualCharToInt16(data.ElementAt(15), data.ElementAt(16)));
 
-                writeParamToClass(pipeNo, eWindData.Stack, data.ElementAt(17));
-                writeParamToClass(pipeNo, eWindData.Repi, data.ElementAt(18));
-                writeParamToClass(pipeNo, eWindData.VelMin, data.ElementAt(19));
-                writeParamToClass(pipeNo, eWindData.VelMax, data.ElementAt(20));
-                writeParamToClass(pipeNo, eWindData.Ramp, data.ElementAt(21));
-                writeParamToClass(pipeNo, eWindData.Damp, data.ElementAt(22));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_STAK, data.ElementAt(17));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_REP, data.ElementAt(18));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_VELMIN, data.ElementAt(19));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_VELMAX, data.ElementAt(20));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_DYN_MODE_RAMP, data.ElementAt(21));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_DYN_MODE_DAMP, data.ElementAt(22));
             }
             else
             {
                 //4200 02 06 3070 68 2020 1020 3370 6810 89 13 00 c8 00 c8 01 ff 00 ff 01 00 00 00 00 00 00 00 1a 00 00 00 c8 00 30 00 00
                 // Ai            Ar       As            Ad       Ti     Tr       Ts       Td     Stk Repi VMIN VMAX Ram Damp
                 // 00 01 04 3028 2438 4238 3338 2240 1840 2000 2000 08 02 03 0c 0c 00 00 00 00 0100 1800 0000 00 00 00 00 02 00 08
-                writeParamToClass(pipeNo, eWindData.Ai, ConvertDualCharToInt16(data.ElementAt(1), data.ElementAt(2)));
-                writeParamToClass(pipeNo, eWindData.Ar, ConvertDualCharToInt16(data.ElementAt(3), data.ElementAt(4)));
-                writeParamToClass(pipeNo, eWindData.As, ConvertDualCharToInt16(data.ElementAt(5), data.ElementAt(6)));
-                writeParamToClass(pipeNo, eWindData.Ad, ConvertDualCharToInt16(data.ElementAt(7), data.ElementAt(8)));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_AI, ConvertDualCharToInt16(data.ElementAt(1), data.ElementAt(2)));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_AR, ConvertDualCharToInt16(data.ElementAt(3), data.ElementAt(4)));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_AS, ConvertDualCharToInt16(data.ElementAt(5), data.ElementAt(6)));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_AD, ConvertDualCharToInt16(data.ElementAt(7), data.ElementAt(8)));
 
-                writeParamToClass(pipeNo, eWindData.Ti, data.ElementAt(9));
-                writeParamToClass(pipeNo, eWindData.Tr, data.ElementAt(10));
-                writeParamToClass(pipeNo, eWindData.Ts, data.ElementAt(11));
-                writeParamToClass(pipeNo, eWindData.Td, data.ElementAt(12));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_TI, data.ElementAt(9));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_TR, data.ElementAt(10));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_TS, data.ElementAt(11));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_TD, data.ElementAt(12));
 
-                writeParamToClass(pipeNo, eWindData.Stack, data.ElementAt(13));
-                writeParamToClass(pipeNo, eWindData.Repi, data.ElementAt(14));
-                writeParamToClass(pipeNo, eWindData.VelMin, data.ElementAt(15));
-                writeParamToClass(pipeNo, eWindData.VelMax, data.ElementAt(16));
-                writeParamToClass(pipeNo, eWindData.Ramp, data.ElementAt(17));
-                writeParamToClass(pipeNo, eWindData.Damp, data.ElementAt(18));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_STAK, data.ElementAt(13));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_REP, data.ElementAt(14));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_VELMIN, data.ElementAt(15));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_VELMAX, data.ElementAt(16));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_DYN_MODE_RAMP, data.ElementAt(17));
+                writeParamToClass(pipeNo, eWindData.E_PARAM_DYN_MODE_DAMP, data.ElementAt(18));
             }
         }
 
@@ -740,7 +740,7 @@ namespace WindGUIv4.VIEWS
                     eWindData paramType = (eWindData)(data.ElementAt(1));
                     switch (paramType)
                     {
-                        case eWindData.PipeParameter: // read PipeParameter
+                        case eWindData.E_PARAM_ALL_SINGLE_PIPE: // read PipeParameter
                             if (_ViewModel.HasExtendedParameters)
                             {
                                 // The cut length follows the firmware flag set by firmwareCheck.
@@ -755,17 +755,17 @@ namespace WindGUIv4.VIEWS
                             getParameterFromString(data, _ViewModel.HasExtendedParameters);
                             break;
 
-                        case eWindData.Ramp:
+                        case eWindData.E_PARAM_DYN_MODE_RAMP:
                             data = data.Substring(2, 2); // Index 2 = paramType + paramNo
                             // Payload: pipe number, then the mode value, both as character codes.
                             _ViewModel._parameterList.ElementAt((int)data.ElementAt(0)).pdRamp = (EDYNAMIC)data.ElementAt(1);
                             break;
-                        case eWindData.Damp:
+                        case eWindData.E_PARAM_DYN_MODE_DAMP:
                             data = data.Substring(2, 2); // Index 2 = paramType + paramNo
                             _ViewModel._parameterList.ElementAt((int)data.ElementAt(0)).pdDamp = (EDYNAMIC)data.ElementAt(1);
                             break;
 
-                        case eWindData.ModuleVersion: // actual pipe playing
+                        case eWindData.E_NOTE_PLAYED: // actual pipe playing
                             // Playing-pipe updates are ignored while this tab is hidden.
                             if (IsVisible)
                             {
@@ -778,23 +778,23 @@ namespace WindGUIv4.VIEWS
                                 retVal = false;
                             }
                             break;
-                        case eWindData.ThcConnection:
+                        case eWindData.E_CONFIG_THC:
                             data = data.Substring(2, 8);
                             getThcFromString(data, _ViewModel._thc);
                             break;
-                        case eWindData.All_Notes_Off:
+                        case eWindData.E_CONFIG_ALLNOTESOFF:
                             data = data.Substring(2, 1);
                             getBoolPropFromInt32(_ViewModel._ano, data.ElementAt(0));
                             break;
-                        case eWindData.set_module_modes:
+                        case eWindData.E_CONFIG_MODUS:
                             data = data.Substring(2, 11);
                             getModusFromInt32(int.Parse(data));
                             break;
-                        case eWindData.Note_Off_Strict_Routing_Mode:
+                        case eWindData.E_CONFIG_NOTESTRICT:
                             data = data.Substring(2, 1);
                             getBoolPropFromInt32(_ViewModel._nOffS, data.ElementAt(0));
                             break;
-                        case eWindData.ModuleFirmware:
+                        case eWindData.E_CONFIG_FIRMWARE:
                             data = data.Remove(0, 2);
                             // The firmware text ends at the first '\0'. With no '\0', IndexOf
                             // returns -1 and Substring throws.
@@ -816,7 +816,7 @@ namespace WindGUIv4.VIEWS
                             _ViewModel._text.Firmware = data;
 
                             break;
-                        case eWindData.uni_Decoder_Mode_data_RecvChn32:
+                        case eWindData.E_CONFIG_MIDI_CHN:
                             data = data.Substring(2, 1);
                             int Channel = data.ElementAt(0);
                             // The module counts channels from 0 while the display counts from 1,
@@ -824,17 +824,17 @@ namespace WindGUIv4.VIEWS
                             Channel++;
                             _ViewModel._uniDecoderMode.dgRecvChn = Channel.ToString();
                             break;
-                        case eWindData.uni_Decoder_Mode_data_StartNote95:
+                        case eWindData.E_CONFIG_FIRST_NOTE:
                             data = data.Substring(2, 1);
                             int Note = data.ElementAt(0);
                             _ViewModel._uniDecoderMode.dgStartNote = Note.ToString();
                             break;
-                        case eWindData.uni_Decoder_Mode_data_PlayMode1_2:
+                        case eWindData.E_CONFIG_PLYMODE_PITCH:
                             data = data.Substring(2, 1);
                             int play = data.ElementAt(0);
                             _ViewModel._uniDecoderMode.dgPlayMode = play.ToString();
                             break;
-                        case eWindData.Routing_Table:
+                        case eWindData.E_RULES_ALL:
                             // The 13 characters after the header are kept as rule data. The
                             // comment starts at index 14 and runs to the next '\0'. Only the first
                             // 12 characters of rules are read as fields.
@@ -845,23 +845,23 @@ namespace WindGUIv4.VIEWS
 
                             rulesDataBlockToRouteGrid(rules, comment);
                             break;
-                        case eWindData.ProjektNumber:
+                        case eWindData.E_RULES_PROJECT_NO:
                             // The payload ends at the first '\0'. Without one the length becomes
                             // negative and Substring throws. The same applies to the next three
                             // cases.
                             data = data.Substring(2, data.IndexOf('\0') - 2);
                             _ViewModel._projectNo.Text = data;
                             break;
-                        case eWindData.RoutingVersion:
+                        case eWindData.E_RULES_ROUTING_VERS:
                             data = data.Substring(2, data.IndexOf('\0') - 2);
                             _ViewModel._routingVersion.Text = data;
                             break;
-                        case eWindData.BoardName:
+                        case eWindData.E_RULES_MODUL_CHESTNAME:
                             data = data.Substring(2, data.IndexOf('\0') - 2);
                             _ViewModel._chestName.Text = data;
                             _ViewModel._text.BoardName = data;
                             break;
-                        case eWindData.RoutingInvalid:
+                        case eWindData.E_RULES_HAS_VALID_ROUTINGS:
                             data = data.Substring(2, data.IndexOf('\0') - 2);
                             // The warning is shown only for hex switch 7 or 8, the settings that
                             // show routing tabs, and only when the module does not report 1.
@@ -887,7 +887,7 @@ namespace WindGUIv4.VIEWS
                                 MessageBox.Show(message, headline, MessageBoxButton.OK, MessageBoxImage.Error);
                             }
                             break;
-                        case eWindData.HardwareSwitch:
+                        case eWindData.E_HEX_SW:
                             data = data.Substring(2, 2);
                             // The two payload characters are read as a decimal switch number.
                             // Setting 8 turns on external MIDI.
@@ -901,7 +901,7 @@ namespace WindGUIv4.VIEWS
                                 _ViewModel._extMidi.A = false;
                             }
                             break;
-                        case eWindData.GlobalResetNotesOff:
+                        case eWindData.E_GLOBALALLNOTESOFF:
                             data = data.Substring(2, 2);
                             if (data.ElementAt(0) == '1')
                             {
@@ -1000,10 +1000,10 @@ namespace WindGUIv4.VIEWS
         {
             if (_ViewModel._NetWork.IsConnected)
             {
-                _ViewModel._NetWork.dataTransfer(eWindData.TransmitPipePlayed, 'W', 0, 0, 0, 0, 5);
-                _ViewModel._NetWork.dataTransfer(eWindData.Calibration_TransmitPng, 'W', 0, 0, 0, 0, 5);
-                _ViewModel._NetWork.dataTransfer(eWindData.Calibration_BoardActualPipe, 'W', 0, 0, 0, 0, 5);
-                _ViewModel._NetWork.dataTransfer(eWindData.TransmitEvent, 'W', 0, 0, 0, 0, 5);
+                _ViewModel._NetWork.dataTransfer(eWindData.E_NOTE_PLAYED, 'W', 0, 0, 0, 0, 5);
+                _ViewModel._NetWork.dataTransfer(eWindData.E_CALIB_ALL_ACTIVE, 'W', 0, 0, 0, 0, 5);
+                _ViewModel._NetWork.dataTransfer(eWindData.E_PIPE_NO, 'W', 0, 0, 0, 0, 5);
+                _ViewModel._NetWork.dataTransfer(eWindData.E_RULES_MUTE_AND_SOLO_ACTIVE, 'W', 0, 0, 0, 0, 5);
                 Thread.Sleep(200);
                 _ViewModel._NetWork.disconnect();
             }
@@ -1132,28 +1132,28 @@ namespace WindGUIv4.VIEWS
                     {
                         // Hex switch and firmware are read first, so tab visibility and the
                         // parameter layout are known before the 96 pipe records (0-95) arrive.
-                        _ViewModel._NetWork.dataTransfer(eWindData.HardwareSwitch, 'R', 0, 0, 0, 0, 10);
-                        _ViewModel._NetWork.dataTransfer(eWindData.ModuleFirmware, 'R', 0, 0, 0, 0, 10);
-                        _ViewModel._NetWork.dataTransfer(eWindData.set_module_modes, 'R', 0, 0, 0, 0, 10);
-                        _ViewModel._NetWork.dataTransfer(eWindData.ProjektNumber, 'R', 0, 0, 0, 0, 10);
-                        _ViewModel._NetWork.dataTransfer(eWindData.GlobalResetNotesOff, 'R', 0, 0, 0, 0, 10);
+                        _ViewModel._NetWork.dataTransfer(eWindData.E_HEX_SW, 'R', 0, 0, 0, 0, 10);
+                        _ViewModel._NetWork.dataTransfer(eWindData.E_CONFIG_FIRMWARE, 'R', 0, 0, 0, 0, 10);
+                        _ViewModel._NetWork.dataTransfer(eWindData.E_CONFIG_MODUS, 'R', 0, 0, 0, 0, 10);
+                        _ViewModel._NetWork.dataTransfer(eWindData.E_RULES_PROJECT_NO, 'R', 0, 0, 0, 0, 10);
+                        _ViewModel._NetWork.dataTransfer(eWindData.E_GLOBALALLNOTESOFF, 'R', 0, 0, 0, 0, 10);
 
-                        _ViewModel._NetWork.dataTransfer(eWindData.RoutingVersion, 'R', 0, 0, 0, 0, 10);
-                        _ViewModel._NetWork.dataTransfer(eWindData.BoardName, 'R', 0, 0, 0, 0, 10);
-                        _ViewModel._NetWork.dataTransfer(eWindData.RoutingInvalid, 'R', 0, 0, 0, 0, 10);
+                        _ViewModel._NetWork.dataTransfer(eWindData.E_RULES_ROUTING_VERS, 'R', 0, 0, 0, 0, 10);
+                        _ViewModel._NetWork.dataTransfer(eWindData.E_RULES_MODUL_CHESTNAME, 'R', 0, 0, 0, 0, 10);
+                        _ViewModel._NetWork.dataTransfer(eWindData.E_RULES_HAS_VALID_ROUTINGS, 'R', 0, 0, 0, 0, 10);
 
-                        _ViewModel._NetWork.dataTransfer(eWindData.uni_Decoder_Mode_data_RecvChn32, 'R', 0, 0, 0, 0, 10);
-                        _ViewModel._NetWork.dataTransfer(eWindData.uni_Decoder_Mode_data_StartNote95, 'R', 0, 0, 0, 0, 10);
-                        _ViewModel._NetWork.dataTransfer(eWindData.uni_Decoder_Mode_data_PlayMode1_2, 'R', 0, 0, 0, 0, 10);
+                        _ViewModel._NetWork.dataTransfer(eWindData.E_CONFIG_MIDI_CHN, 'R', 0, 0, 0, 0, 10);
+                        _ViewModel._NetWork.dataTransfer(eWindData.E_CONFIG_FIRST_NOTE, 'R', 0, 0, 0, 0, 10);
+                        _ViewModel._NetWork.dataTransfer(eWindData.E_CONFIG_PLYMODE_PITCH, 'R', 0, 0, 0, 0, 10);
 
                         
-                        _ViewModel._NetWork.dataTransfer(eWindData.Note_Off_Strict_Routing_Mode, 'R', 0, 0, 0, 0, 10);
-                        _ViewModel._NetWork.dataTransfer(eWindData.All_Notes_Off, 'R', 0, 0, 0, 0, 10);
-                        _ViewModel._NetWork.dataTransfer(eWindData.ThcConnection, 'R', 0, 0, 0, 0, 10); 
+                        _ViewModel._NetWork.dataTransfer(eWindData.E_CONFIG_NOTESTRICT, 'R', 0, 0, 0, 0, 10);
+                        _ViewModel._NetWork.dataTransfer(eWindData.E_CONFIG_ALLNOTESOFF, 'R', 0, 0, 0, 0, 10);
+                        _ViewModel._NetWork.dataTransfer(eWindData.E_CONFIG_THC, 'R', 0, 0, 0, 0, 10); 
 
                         for (int i = 0; i < 96; i++)
                         {
-                            _ViewModel._NetWork.dataTransfer(eWindData.PipeParameter, 'R', i, 0, 0, 0, 10);
+                            _ViewModel._NetWork.dataTransfer(eWindData.E_PARAM_ALL_SINGLE_PIPE, 'R', i, 0, 0, 0, 10);
                         }
 
                         _ViewModel._data._network.CurrentPipe = 0;
@@ -1211,15 +1211,15 @@ namespace WindGUIv4.VIEWS
                 _ViewModel._update.calibrationChirpStatus = false;
                 _ViewModel._update.calibrationChirpAuto = false;
 
-                _ViewModel._NetWork.dataTransfer(eWindData.Calibration_BoardActualPipe, 'W', 0, 0, 0, 0, 5);
-                _ViewModel._NetWork.dataTransfer(eWindData.Calibration_TransmitPng, 'W', 0, 0, 0, 0, 5);
+                _ViewModel._NetWork.dataTransfer(eWindData.E_PIPE_NO, 'W', 0, 0, 0, 0, 5);
+                _ViewModel._NetWork.dataTransfer(eWindData.E_CALIB_ALL_ACTIVE, 'W', 0, 0, 0, 0, 5);
             }
             else if (_TabView.SelectedIndex != 3)
             {
                 if (_ViewModel._update.isSoloMute)
                 {
                     _ViewModel._update.isSoloMute = false;
-                    _ViewModel._NetWork.dataTransfer(eWindData.TransmitEvent, 'W', 0, 0, 0, 0, 5);
+                    _ViewModel._NetWork.dataTransfer(eWindData.E_RULES_MUTE_AND_SOLO_ACTIVE, 'W', 0, 0, 0, 0, 5);
                 }
             }
             if (_TabView.SelectedIndex != 0)
