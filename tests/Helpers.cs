@@ -20,15 +20,15 @@ namespace WindTests
         public readonly WindNet Net = new WindNet();
         public readonly List<string> Status = new List<string>();
 
-        public Module(string hexSwitch = "08", string firmware = "WI_FW_2_2_12", string stateFile = null, bool connect = true)
+        public Module(string hexSwitch = "08", string firmware = "WI_FW_2_2_12", string stateFile = null, bool connect = true, string address = "127.0.0.1")
         {
             System.Threading.ThreadPool.SetMinThreads(16, 16);
-            Server = new ModuleServer(new ModuleOptions { HexSwitch = hexSwitch, Firmware = firmware, StateFile = stateFile, Log = TextWriter.Null });
+            Server = new ModuleServer(new ModuleOptions { Address = address, HexSwitch = hexSwitch, Firmware = firmware, StateFile = stateFile, Log = TextWriter.Null });
             Server.Start();
             Net.StatusAlert += (sender, e) => { lock (Status) Status.Add(e.uuiData); };
             if (connect)
             {
-                Net.connect("127.0.0.1");
+                Net.connect(address);
                 WaitFor(() => HasStatus("network task RX started") && HasStatus("network transfer task started"));
             }
         }

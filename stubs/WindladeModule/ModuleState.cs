@@ -1,7 +1,7 @@
 // Stand-in for the wind-chest control module: the state one module holds, as the GUI reads and
 // writes it (../shared/module-protocol.md). Saved to and loaded from a state file as XML.
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Xml.Serialization;
 
@@ -110,7 +110,7 @@ namespace WindladeModule
 
         /// <summary>Every number-form write by code, for the switches that have no reply of their own.</summary>
         [XmlIgnore]
-        public Dictionary<int, Write> LastWrite = new Dictionary<int, Write>();
+        public ConcurrentDictionary<int, Write> LastWrite = new ConcurrentDictionary<int, Write>();
 
         public ModuleState()
         {

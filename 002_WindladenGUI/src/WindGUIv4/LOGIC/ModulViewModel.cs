@@ -1143,7 +1143,7 @@ namespace WindGUIv4.LOGIC
                 }
                 else
                 {
-                    if (_RoutingTable.ElementAt(i).dgChecked ^ !mute)
+                    if (_RoutingTable.ElementAt(i).dgChecked ^ mute)
                         maskB = maskB | (1 << i);
                 }
             }

@@ -58,12 +58,14 @@ namespace WindladenGUI.LOGIC
                 initparamSet();
             }
             /// <summary>
-            /// The clone is shallow. The integers are copied, but _dyn is shared, so setting pdRamp
-            /// or pdDamp on the clone also changes the original. Subscribers are copied too.
+            /// The integers are copied and the clone gets its own Ramp/Damp object, so setting
+            /// pdRamp or pdDamp on the clone leaves the original alone. Subscribers are copied too.
             /// </summary>
             public paramDataSet Clone()
             {
-                return (paramDataSet)MemberwiseClone();
+                paramDataSet copy = (paramDataSet)MemberwiseClone();
+                copy._dyn = new WindladenGUI.LOGIC.dynamic { Ramp = _dyn.Ramp, Damp = _dyn.Damp };
+                return copy;
             }
             public event PropertyChangedEventHandler PropertyChanged;
 
