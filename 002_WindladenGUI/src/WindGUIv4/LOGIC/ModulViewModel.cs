@@ -751,14 +751,15 @@ namespace WindGUIv4.LOGIC
             OnCommandConfigCopy("Copied");
         }
         /// <summary>
-        /// Values are cloned again on insert, so repeated inserts stay independent. For global
+        /// Values are cloned or copied again on insert, so repeated inserts stay independent. The
+        /// flags are copied into the bound objects so the view keeps showing them. For global
         /// notes off only Selected is taken; Visible stays as set by this module's firmware.
         /// </summary>
         public void ExecuteCmdConfInsert(object parameter)
         {
             _modus = (modus)_copyConfiguration.Modus.Clone();
-            _ano = (boolProperty)_copyConfiguration.NoteOff.Clone();
-            _nOffS = (boolProperty)_copyConfiguration.NoteStrict.Clone();
+            _ano.setAll(_copyConfiguration.NoteOff);
+            _nOffS.setAll(_copyConfiguration.NoteStrict);
             _GlobalAllNotesOff.Selected = _copyConfiguration.GlobalAllNotesOff.Selected;
             _thc.setAll(_copyConfiguration.Thc);
             _uniDecoderMode = (ruleDataGrid)_copyConfiguration.Parameter.Clone();

@@ -234,8 +234,6 @@ namespace WindGUIv4.VIEWS
             _ViewModel._data._network.PipePlayed += new System.ComponentModel.PropertyChangedEventHandler(OnPipePlayed);
             _ViewModel._data._network.ConnectionStatus += new System.ComponentModel.PropertyChangedEventHandler(OnConnectionStatus);
 
-            // velo is created only after the network handlers are attached.
-            _ViewModel._velo = new velo(_ViewModel._modus); // "new" is now after register handler
 
 
 
@@ -262,8 +260,8 @@ namespace WindGUIv4.VIEWS
         #region Communication_Rx
         /// <summary>
         /// Builds one routing row from a 12-character rule block, one character per field, read as
-        /// its character code. The comment text after the block may start with ';', which is
-        /// removed.
+        /// its character code; the two channels are shown 1-based. The comment text after the block
+        /// may start with ';', which is removed.
         /// </summary>
         private void rulesDataBlockToRouteGrid(string data, string comment)
         {
@@ -278,7 +276,8 @@ namespace WindGUIv4.VIEWS
                         tmpRuleGrid.dgStopPort = iData.ToString();
                         break;
                     case 1:
-                        tmpRuleGrid.dgStopChn = iData.ToString();
+                        // Channels come 0-based, as uploaded, and are shown 1-based.
+                        tmpRuleGrid.dgStopChn = (iData + 1).ToString();
                         break;
                     case 2:
                         tmpRuleGrid.dgStopNote = iData.ToString();
@@ -287,7 +286,7 @@ namespace WindGUIv4.VIEWS
                         tmpRuleGrid.dgRecvPort = iData.ToString();
                         break;
                     case 4:
-                        tmpRuleGrid.dgRecvChn = iData.ToString();
+                        tmpRuleGrid.dgRecvChn = (iData + 1).ToString();
                         break;
                     case 5:
                         tmpRuleGrid.dgStartNote = iData.ToString();
@@ -902,7 +901,7 @@ namespace WindGUIv4.VIEWS
                             }
                             break;
                         case eWindData.E_GLOBALALLNOTESOFF:
-                            data = data.Substring(2, 2);
+                            data = data.Substring(2, 1);
                             if (data.ElementAt(0) == '1')
                             {
                                 _ViewModel._GlobalAllNotesOff.Selected = ERESETALLNOTESOFF.ACTIVE;
@@ -1199,6 +1198,16 @@ namespace WindGUIv4.VIEWS
         }
 
         #endregion // Traffic_Modul
+
+        /// <summary>
+        /// Event wenn am Slider der Wert verändert wird.
+        /// </summary>
+        private void Slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            // The twelve parameter sliders share this handler; the slider's Tag tells them apart.
+            WindGUIv4.LOGIC.ModulViewModel Modul = (WindGUIv4.LOGIC.ModulViewModel)this.DataContext;
+            Modul.ExecuteCmdSlider(sender);
+        }
 
         private void TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {

@@ -140,6 +140,16 @@ namespace WindladenGUI.LOGIC
             this.FindNetworkAdapter();
             _logger = new ObservableCollection<LogEntry>();
             _modulList = new ObservableCollection<IpGridData>();
+            // Rows that enter the list without AddToList (the list import) get the same connect
+            // and disconnect handler; removing it first keeps it single.
+            _modulList.CollectionChanged += (sender, e) =>
+            {
+                foreach (IpGridData row in e.NewItems ?? new List<IpGridData>())
+                {
+                    row.CommandConnectionStatus -= OnConnectionStatus;
+                    row.CommandConnectionStatus += OnConnectionStatus;
+                }
+            };
             _tabItemList = new ObservableCollection<TabItem>();
             _debugText = "";
             _AtLeastOnConnected = false;
