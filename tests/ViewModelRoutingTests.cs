@@ -42,7 +42,10 @@ namespace WindTests
             using (Module module = new Module())
             {
                 ModulViewModel vm = Join(module);
+                vm._extMidi.A = true;  // hex switch 8: the ports go out as entered
                 vm._RoutingTable.Add(Row("1", "16", "A", "C", "-5", "Pedal"));
+                vm._RoutingTable[0].dgStopPort = "3";
+                vm._RoutingTable[0].dgRecvPort = "63";
                 vm._RoutingTable.Add(Row("10", "2", "D", "H", "12", "Manual"));
                 vm._projectNo.Text = "815";
                 vm._routingVersion.Text = "3";
@@ -56,7 +59,7 @@ namespace WindTests
                 ModuleState s = module.State;
                 Assert.Equal(new[] { "815", "3", "Hauptwerk" }, new[] { s.ProjectNo, s.RoutingVersion, s.ChestName });
                 Route first = s.Routes[0], second = s.Routes[1];
-                Assert.Equal(new[] { 0, 15, -5 }, new[] { first.StopChannel, first.RecvChannel, first.Transposition });
+                Assert.Equal(new[] { 3, 0, 63, 15, -5 }, new[] { first.StopPort, first.StopChannel, first.RecvPort, first.RecvChannel, first.Transposition });
                 Assert.Equal(new[] { 'A', 'C' }, new[] { first.StartBank, first.EndBank });
                 Assert.Equal("Pedal", first.Comment);
                 Assert.Equal(new[] { 9, 1, 12, 2, 1 }, new[] { second.StopChannel, second.RecvChannel, second.Transposition, second.FirstOut, second.PlayMode });
