@@ -16,7 +16,6 @@ namespace WindTests
             Process ftp = Process.Start(new ProcessStartInfo("/usr/bin/python3",
                 "-m pyftpdlib -i 127.0.0.1 -p 21 -u windlade -P \"<FTP_PASSWORD>\" -d \"" + folder + "\" -w")
             { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true });
-            ftp.ErrorDataReceived += (sender, e) => { };
             ftp.BeginErrorReadLine();
             ftp.BeginOutputReadLine();
             Module.WaitFor(() =>

@@ -134,14 +134,19 @@ namespace WindladeModule
                     string text = pending.ToString();
                     int used = 0;
                     int length;
-                    while ((length = FrameParser.Length(text, used, State.FeatureLevel)) > 0)
+                    while ((length = FrameParser.Length(text, used, State.FeatureLevel)) != 0)
                     {
-                        Handle(text.Substring(used, length));
-                        used += length;
+                        if (length > 0)
+                        {
+                            Handle(text.Substring(used, length));
+                            used += length;
+                        }
+                        else
+                        {
+                            // An unreadable start is dropped up to the next frame.
+                            used = FrameParser.NextStart(text, used + 1);
+                        }
                     }
-                    // An unreadable start is dropped up to the next frame.
-                    if (length < 0)
-                        used = FrameParser.NextStart(text, used + 1);
                     pending.Remove(0, used);
                 }
             }
