@@ -1,5 +1,5 @@
 // Stand-in for the wind-chest control module: frame layouts. Frames carry no length, so each one
-// ends where its code's layout says (../shared/module-protocol.md).
+// ends where its code's layout says (see the README).
 using System;
 using System.Text;
 using Code = ClassWindNet.EnumWind.eWindData;
