@@ -1,6 +1,6 @@
 // Stand-in for the wind-chest control module: the TCP side. It splits the GUI's frames by each
 // code's layout, applies writes to its ModuleState and answers reads with the replies that
-// UC_ModuleTab.ParseRxData reads (../shared/module-protocol.md).
+// UC_ModuleTab.ParseRxData reads (see the README).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -213,14 +213,14 @@ namespace WindladeModule
             ModuleState s = State;
             switch (code)
             {
-                case Code.E_HEX_SW: Reply(code, s.HexSwitch); break;
+                case Code.E_HEX_SW: Reply(code, int.Parse(s.HexSwitch).ToString("D2")); break;
                 case Code.E_CONFIG_FIRMWARE: Reply(code, s.Firmware + "\0"); break;
                 case Code.E_CONFIG_MODUS: Reply(code, s.Modes.ToString("D11")); break;
                 case Code.E_RULES_PROJECT_NO: Reply(code, s.ProjectNo + "\0"); break;
                 case Code.E_RULES_ROUTING_VERS: Reply(code, s.RoutingVersion + "\0"); break;
                 case Code.E_RULES_MODUL_CHESTNAME: Reply(code, s.ChestName + "\0"); break;
                 case Code.E_RULES_HAS_VALID_ROUTINGS: Reply(code, (s.RoutingValid ? "1" : "0") + "\0"); break;
-                case Code.E_GLOBALALLNOTESOFF: Reply(code, s.GlobalAllNotesOff ? "1" : "0"); break;
+                case Code.E_GLOBALALLNOTESOFF: Reply(code, (s.GlobalAllNotesOff ? "1" : "0") + "\0"); break;
                 case Code.E_CONFIG_MIDI_CHN: Reply(code, ((char)s.MidiChannel).ToString()); break;
                 case Code.E_CONFIG_FIRST_NOTE: Reply(code, ((char)s.StartNote).ToString()); break;
                 case Code.E_CONFIG_PLYMODE_PITCH: Reply(code, ((char)s.PlayMode).ToString()); break;
@@ -242,9 +242,10 @@ namespace WindladeModule
                         Reply(code, "" + (char)pipe + (char)s.PipeParameters[pipe][code == Code.E_PARAM_DYN_MODE_RAMP ? ModuleState.Ramp : ModuleState.Damp]);
                     break;
                 case Code.E_RULES_ALL:
-                    foreach (Route route in s.Routes)
-                        if (route != null)
-                            Reply(code, route.ToReply());
+                    // Slot 63 holds the service route, which is no table route.
+                    for (int i = 0; i < ModuleState.Slots - 1; i++)
+                        if (s.Routes[i] != null)
+                            Reply(code, s.Routes[i].ToReply());
                     break;
             }
         }

@@ -1,5 +1,5 @@
 // Stand-in for the wind-chest control module: the state one module holds, as the GUI reads and
-// writes it (../shared/module-protocol.md). Saved to and loaded from a state file as XML.
+// writes it (see the README). Saved to and loaded from a state file as XML.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -140,16 +140,14 @@ namespace WindladeModule
         {
             get
             {
-                bool any = false;
                 foreach (Route route in Routes)
                 {
                     if (route == null)
                         continue;
                     if (!route.IsValid())
                         return false;
-                    any = true;
                 }
-                return any;
+                return true;
             }
         }
 

@@ -901,7 +901,7 @@ namespace WindGUIv4.VIEWS
                             }
                             break;
                         case eWindData.E_GLOBALALLNOTESOFF:
-                            data = data.Substring(2, 1);
+                            data = data.Substring(2, 2);
                             if (data.ElementAt(0) == '1')
                             {
                                 _ViewModel._GlobalAllNotesOff.Selected = ERESETALLNOTESOFF.ACTIVE;
