@@ -87,6 +87,27 @@ namespace WindTests
         }
 
         [Fact]
+        public void ShowingAndEditingAValidRowChangesNoCollection()
+        {
+            ModulViewModel vm = new ModulViewModel("127.0.0.1");
+            vm._RoutingTable.Add(Row("1", "1", "A", "H", "0", "x"));
+            var names = new System.Collections.Generic.List<string>();
+            int collectionChanges = 0;
+            vm._RoutingTable.ItemPropertyChanged += (sender, e) => names.Add(e.PropertyName);
+            vm._RoutingTable.CollectionChanged += (sender, e) => collectionChanges++;
+
+            // The cells validate on showing: they read every field through the row's indexer.
+            foreach (string field in new[] { "dgStopPort", "dgStopChn", "dgStopNote", "dgRecvPort", "dgRecvChn", "dgStartNote",
+                "dgEndNote", "dgStartBank", "dgEndBank", "dgFirstOut", "dgTransposition", "dgPlayMode", "dgComment" })
+                Assert.Null(vm._RoutingTable[0][field]);
+            vm._RoutingTable[0].dgComment = "Pedal";
+
+            Assert.Contains("Grid Row Correct", names);
+            Assert.Contains("dgComment", names);
+            Assert.Equal(0, collectionChanges);
+        }
+
+        [Fact]
         public void CopyAddDuplicateAndDeleteCheckedRows()
         {
             using (Module module = new Module())

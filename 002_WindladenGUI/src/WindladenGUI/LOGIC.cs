@@ -1471,19 +1471,63 @@ namespace WindladenGUI
                 }
             }
 
-            /// <summary>
-            /// Raised with the changed item as sender and its own arguments, before the Reset.
-            /// </summary>
-            public event PropertyChangedEventHandler ItemPropertyChanged;
-
             private void item_PropertyChanged(object sender, PropertyChangedEventArgs e)
             {
-                ItemPropertyChanged?.Invoke(sender, e);
                 // invoke a collection change.
                 System.Collections.Specialized.NotifyCollectionChangedEventArgs reset = new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Reset);
                 // Any property change of any item raises Reset. Listeners must treat that as a
                 // change of the whole collection, not of one item.
                 this.OnCollectionChanged(reset);
+            }
+        }
+
+        /// <summary>
+        /// Observable collection which passes on the property changes of its items through
+        /// ItemPropertyChanged, without raising a collection change for them.
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        public class ObservableCollectionExtended<T> : ObservableCollection<T> where T : INotifyPropertyChanged
+        {
+            /// <summary>
+            /// Raised with the changed item as sender and the item's own arguments.
+            /// </summary>
+            public event PropertyChangedEventHandler ItemPropertyChanged;
+
+            protected override void InsertItem(int index, T item)
+            {
+                base.InsertItem(index, item);
+                item.PropertyChanged += item_PropertyChanged;
+            }
+
+            protected override void SetItem(int index, T item)
+            {
+                this[index].PropertyChanged -= item_PropertyChanged;
+                base.SetItem(index, item);
+                item.PropertyChanged += item_PropertyChanged;
+            }
+
+            protected override void RemoveItem(int index)
+            {
+                this[index].PropertyChanged -= item_PropertyChanged;
+                base.RemoveItem(index);
+            }
+
+            protected override void ClearItems()
+            {
+                // Clear reports no old items, so every item is let go here.
+                foreach (T item in this)
+                {
+                    item.PropertyChanged -= item_PropertyChanged;
+                }
+                base.ClearItems();
+            }
+
+            private void item_PropertyChanged(object sender, PropertyChangedEventArgs e)
+            {
+                if (ItemPropertyChanged != null)
+                {
+                    ItemPropertyChanged(sender, e);
+                }
             }
         }
 

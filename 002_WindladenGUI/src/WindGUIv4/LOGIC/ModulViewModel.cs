@@ -169,8 +169,8 @@ namespace WindGUIv4.LOGIC
         public ICommand CommandConfigurationPageCopy { get; set; }
         public ICommand CommandConfigurationPageInsert { get; set; }
 
-        public ObservableCollectionWithItemNotify<ruleDataGrid> _RoutingTable { get; set; }
-        public ObservableCollectionWithItemNotify<ruleDataGrid> _CopiedRoutingTable { get; set; }
+        public ObservableCollectionExtended<ruleDataGrid> _RoutingTable { get; set; }
+        public ObservableCollectionExtended<ruleDataGrid> _CopiedRoutingTable { get; set; }
         public ruleDataGrid _ServiceRouting { get; set; }
         public bool _isSettingsCopied { get; set; }
         public bool _isRouteCopied { get; set; }
@@ -2408,13 +2408,13 @@ namespace WindGUIv4.LOGIC
             CanAddSettings = false;
             _isRouteCopied = false;
             _isRouteSelected = false;
-            _CopiedRoutingTable = new ObservableCollectionWithItemNotify<ruleDataGrid>();
+            _CopiedRoutingTable = new ObservableCollectionExtended<ruleDataGrid>();
             _discoverModul = new List<string>();
             _chestName = new classText("NEW");
             _projectNo = new classText("1");
             _routingVersion = new classText("1");
             _SoloMute = new SoloMute() { Selected = ESOLOMUTE.E_DEACTIVE };
-            _RoutingTable = new ObservableCollectionWithItemNotify<ruleDataGrid>();
+            _RoutingTable = new ObservableCollectionExtended<ruleDataGrid>();
             _GlobalAllNotesOff = new GlobalAllNotesOff() { Visible = false };
             // The default calibration tone is 60, which is sent as 60 / 4 = 15.
             _calibTon = 60;
@@ -2503,7 +2503,7 @@ namespace WindGUIv4.LOGIC
             _projectNo = new classText();
             _routingVersion = new classText();
             _SoloMute = new SoloMute() { Selected = ESOLOMUTE.E_DEACTIVE };
-            _RoutingTable = new ObservableCollectionWithItemNotify<ruleDataGrid>();
+            _RoutingTable = new ObservableCollectionExtended<ruleDataGrid>();
             _GlobalAllNotesOff = new GlobalAllNotesOff() { Visible = false };
             _chestName.Text = "new";
             _projectNo.Text = "1";
