@@ -86,6 +86,7 @@ namespace WindTests
                 to._copyConfiguration.NoteStrict = (boolProperty)from._copyConfiguration.NoteStrict.Clone();
                 to._copyConfiguration.Parameter = (ruleDataGrid)from._copyConfiguration.Parameter.Clone();
                 to._copyConfiguration.Copied = true;
+                from._modus.B = EMODUS.E_MSTATIC;  // a later edit on the source leaves the copy alone
                 to.ExecuteCmdConfInsert(null);
 
                 ModuleState s = target.State;
@@ -94,6 +95,12 @@ namespace WindTests
                 Assert.Equal(4, s.AllNotesOff);
                 Assert.Equal(8, s.NoteStrict);
                 Assert.Equal(0, source.State.Modes);
+
+                // The insert leaves each module its own modes, and the played output shows the inserted one.
+                to._modus.D = EMODUS.E_MVELOCITY;
+                Assert.Equal(EMODUS.E_MSTANDARD, from._modus.D);
+                to._velo.playedPipe = 12;
+                Assert.Equal("B1 (P)", to._velo.ActiveOutShort);
             }
         }
     }

@@ -752,12 +752,19 @@ namespace WindGUIv4.LOGIC
         }
         /// <summary>
         /// Values are cloned or copied again on insert, so repeated inserts stay independent. The
-        /// flags are copied into the bound objects so the view keeps showing them. For global
+        /// modes and flags are copied into the bound objects so the view keeps showing them. For global
         /// notes off only Selected is taken; Visible stays as set by this module's firmware.
         /// </summary>
         public void ExecuteCmdConfInsert(object parameter)
         {
-            _modus = (modus)_copyConfiguration.Modus.Clone();
+            _modus.A = _copyConfiguration.Modus.A;
+            _modus.B = _copyConfiguration.Modus.B;
+            _modus.C = _copyConfiguration.Modus.C;
+            _modus.D = _copyConfiguration.Modus.D;
+            _modus.E = _copyConfiguration.Modus.E;
+            _modus.F = _copyConfiguration.Modus.F;
+            _modus.G = _copyConfiguration.Modus.G;
+            _modus.H = _copyConfiguration.Modus.H;
             _ano.setAll(_copyConfiguration.NoteOff);
             _nOffS.setAll(_copyConfiguration.NoteStrict);
             _GlobalAllNotesOff.Selected = _copyConfiguration.GlobalAllNotesOff.Selected;

@@ -152,6 +152,7 @@ namespace WindladenGUI.LOGIC
             };
             _tabItemList = new ObservableCollection<TabItem>();
             _debugText = "";
+            _IpInputMask = "";
             _AtLeastOnConnected = false;
             _IsBusy = false;
             _IsBusyConnect = false;

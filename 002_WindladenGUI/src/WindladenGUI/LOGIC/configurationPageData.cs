@@ -50,9 +50,10 @@ namespace WindladenGUI.LOGIC
                 }
             }
             /// <summary>
-            /// thc, modus and boolProperty clone shallowly, so their inner lists stay shared with
-            /// the arguments and later edits to the sources show up here. GlobalAllNotesOff holds
-            /// only value fields, so its clone is independent. No argument may be null.
+            /// thc and boolProperty clone shallowly, so their inner lists stay shared with the
+            /// arguments and later edits to the sources show up here. modus gets its own list, and
+            /// GlobalAllNotesOff holds only value fields, so their clones are independent. No
+            /// argument may be null.
             /// </summary>
             public void SetData(thc _thc, modus _modus, boolProperty _noteOff,boolProperty _noteStrict, ruleDataGrid _parameter, GlobalAllNotesOff _globalData)
             {

@@ -15,12 +15,14 @@ namespace WindladenGUI.LOGIC
             public event PropertyChangedEventHandler PropertyChanged;
 
             /// <summary>
-            /// The clone is shallow and shares _selectedModus with the original. Setting A on
-            /// either object changes both. PropertyChanged subscribers are copied as well.
+            /// The clone gets its own list of modes, so setting A on the clone leaves the original
+            /// alone. PropertyChanged subscribers are copied as well.
             /// </summary>
             public object Clone()
             {
-                return MemberwiseClone();
+                modus copy = (modus)MemberwiseClone();
+                copy._selectedModus = new ObservableCollection<EMODUS>(_selectedModus);
+                return copy;
             }
 
             public modus()
