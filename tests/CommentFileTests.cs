@@ -62,6 +62,11 @@ namespace WindTests
 
             vm.ExecuteCmdOpenCmdFile(null);
             Assert.Equal("Noch kein Kommentar vorhanden", vm.CommentText);
+            // A failed upload keeps the edited text in the open window.
+            vm.CommentText = "Pedal neu belegt";
+            vm.ExecuteCmdFileSave(null);
+            Assert.True(vm.IsCommentWindowVisible);
+            Assert.Equal("Pedal neu belegt", vm.CommentText);
         }
     }
 }

@@ -21,6 +21,21 @@ namespace WindTests
         }
 
         [Fact]
+        public void ACopiedRowKeepsItsErrorsAndChangesToItself()
+        {
+            ruleDataGrid row = new ruleDataGrid(true);
+            int raised = 0;
+            row.PropertyChanged += (sender, e) => raised++;
+            ruleDataGrid copy = row.copy();
+            copy.dgStopChn = "17";
+
+            Assert.NotNull(copy["dgStopChn"]);
+            Assert.True(copy.HasErrors);
+            Assert.False(row.HasErrors);
+            Assert.Equal(0, raised);
+        }
+
+        [Fact]
         public void BanksTranspositionCommentAndUnreadableNumbers()
         {
             ruleDataGrid row = new ruleDataGrid(true);

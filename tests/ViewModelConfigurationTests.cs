@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using WindGUIv4.LOGIC;
 using WindGUIv4.UTILITIES;
 using WindladenGUI.LOGIC;
@@ -63,6 +65,27 @@ namespace WindTests
         }
 
         [Fact]
+        public void TextsFollowTheUserInterfaceLanguage()
+        {
+            ModulViewModel vm = new ModulViewModel("127.0.0.1");
+            CultureInfo culture = Thread.CurrentThread.CurrentUICulture;
+            string text = null;
+            try
+            {
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo("de-DE");
+                vm.SetLanguageText(ref text, "Save", "Speichern");
+                Assert.Equal("Speichern", text);
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo("en");
+                vm.SetLanguageText(ref text, "Save", "Speichern");
+                Assert.Equal("Save", text);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = culture;
+            }
+        }
+
+        [Fact]
         public void ConfigurationCopiedOnOneModuleIsInsertedOnAnother()
         {
             using (Module source = new Module())
@@ -86,7 +109,8 @@ namespace WindTests
                 to._copyConfiguration.NoteStrict = (boolProperty)from._copyConfiguration.NoteStrict.Clone();
                 to._copyConfiguration.Parameter = (ruleDataGrid)from._copyConfiguration.Parameter.Clone();
                 to._copyConfiguration.Copied = true;
-                from._modus.B = EMODUS.E_MSTATIC;  // a later edit on the source leaves the copy alone
+                from._modus.B = EMODUS.E_MSTATIC;  // later edits on the source leave the copy alone
+                from._ano.C = false;
                 to.ExecuteCmdConfInsert(null);
 
                 ModuleState s = target.State;

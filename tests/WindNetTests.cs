@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using ClassWindNet;
 using WindladenGUI.LOGIC;
 using Xunit;
@@ -70,6 +73,47 @@ namespace WindTests
                 module.Net.dataTransfer(Code.E_PARAM_AR, 'W', 1, 5, 0, 0, 0);
                 System.Threading.Thread.Sleep(200);
                 Assert.Equal(1023, module.State.PipeParameters[1][(int)Code.E_PARAM_AR]);
+            }
+        }
+
+        [Fact]
+        public void DisposeDisconnectsAndALinkClosedByTheModuleIsReportedAsLost()
+        {
+            using (Module module = new Module())
+            {
+                module.Server.Stop();
+                Module.WaitFor(() => module.HasStatus("connection lost") && module.HasStatus("network task RX finished"));
+            }
+            using (Module module = new Module())
+            {
+                module.Net.Dispose();
+                Module.WaitFor(() => module.HasStatus("connection closed"));
+                Assert.False(module.Net.IsConnected);
+            }
+        }
+
+        [Fact]
+        public void DisconnectClosesTheLinkAfterAWriteTimedOut()
+        {
+            // A peer that takes the connection and reads nothing, so the writes time out.
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 24808);
+            listener.Start();
+            WindNet net = new WindNet();
+            net.connect("127.0.0.1");
+            using (Socket peer = listener.AcceptSocket())
+            {
+                listener.Stop();
+                string frame = new string('x', 1 << 20);
+                for (int i = 0; i < 16; i++)
+                    net.dataTransfer(Code.E_RULES_ALL, 'W', frame, 0);
+                Thread.Sleep(1000);
+
+                net.disconnect();
+
+                // Once the link is closed the peer reads what was sent, then the end of the stream.
+                peer.ReceiveTimeout = 5000;
+                byte[] buffer = new byte[1 << 16];
+                while (peer.Receive(buffer) > 0) { }
             }
         }
 

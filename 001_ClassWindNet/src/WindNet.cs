@@ -52,7 +52,7 @@ namespace ClassWindNet
 
         /// <summary>
         /// Cancels any running discovery first. CtsDiscovery is null until DiscoverModules has run,
-        /// hence the null-conditional. Dispose(bool) only records the flag.
+        /// hence the null-conditional. Dispose(bool) also disconnects a connected module.
         /// </summary>
         public void Dispose()
         {
@@ -65,6 +65,8 @@ namespace ClassWindNet
         {
             if (!isDisposed)
             {
+                if (disposing)
+                    disconnect();
                 isDisposed = true;
             }
         }
@@ -160,6 +162,7 @@ namespace ClassWindNet
             }
             catch (Exception)
             {
+                _socket.Close();
             }
         }
         private void Receiver()
@@ -218,6 +221,7 @@ namespace ClassWindNet
 
                 byte[] buffer = new byte[] { 0xB0, 0xF4, 0x00 };
                 _udpTrigger.Send(buffer, buffer.Length, remote);
+                _udpTrigger.Close();
             }
             catch (Exception)
             {
@@ -235,6 +239,7 @@ namespace ClassWindNet
             IPEndPoint remote = new IPEndPoint(groupAddress, _portA);
             byte[] buffer = new byte[] { 0xFF };
             _udpTrigger.Send(buffer, buffer.Length, remote);
+            _udpTrigger.Close();
         }
         /// <summary>
         /// Blocks for about 1.2 s: _nrOfParameter (12) sleeps of 100 ms. The receiver starts before
@@ -371,14 +376,21 @@ namespace ClassWindNet
             //Poll for TCP data
             while (!ct.IsCancellationRequested)
             {
+                readBytes = 0;
                 try
                 {
                     // Waiting with the token lets cancellation end the wait without completing the
-                    // read. The resulting exception is swallowed, and the loop condition then ends
-                    // the task.
+                    // read. The resulting exception is swallowed, nothing is queued, and the loop
+                    // condition then ends the task.
                     Task<int> x = _netStream.ReadAsync(buffer, 0, buffer.Length);
                     x.Wait(ct);
                     readBytes = await x;
+                    // A completed read of 0 bytes means the module closed the connection.
+                    if (readBytes == 0)
+                    {
+                        statusEvent("connection lost");
+                        break;
+                    }
                 }
                 catch (System.OperationCanceledException)
                 {
@@ -475,7 +487,8 @@ namespace ClassWindNet
 
         /// <summary>
         /// Waits for both tasks before disposing them, since a Task can only be disposed once
-        /// completed. The stream and client are closed only after that.
+        /// completed, whether it ran through or faulted. The stream and client are closed only
+        /// after that.
         /// </summary>
         private async Task StopTask()
         {
@@ -486,12 +499,12 @@ namespace ClassWindNet
             while (!_taskRx.IsCompleted)
                 await Task.Delay(100);
 
-            while (_taskRx.Status != TaskStatus.RanToCompletion)
+            while (!_taskRx.IsCompleted)
                 await Task.Delay(100);
 
             _taskRx.Dispose();
 
-            while (_taskTx.Status != TaskStatus.RanToCompletion)
+            while (!_taskTx.IsCompleted)
                 await Task.Delay(100);
             
             _taskTx.Dispose();

@@ -211,7 +211,7 @@ namespace WindGUIv4
 
         /// <summary>
         /// Removes the tab of every module that reports not connected, and marks the matching
-        /// address entry as disconnected. Waits 200 ms on the calling thread first. The scan starts
+        /// address entry as disconnected. Waits 200 ms on the calling thread first. The scan stops
         /// at tab 1, and any exception ends it silently.
         /// </summary>
         private void ResetConnectionStatus(bool error)
@@ -219,7 +219,8 @@ namespace WindGUIv4
             try
             {
                 Thread.Sleep(200);
-                for (int i = 1; i < _ModulConnectionManager.TabItemList.Count; i++)
+                // Counting down, since a removed tab moves the later ones up.
+                for (int i = _ModulConnectionManager.TabItemList.Count - 1; i >= 1; i--)
                 {
                     ModulViewModel vm = (ModulViewModel)((UC_ModuleTab)(_ModulConnectionManager.TabItemList.ElementAt(i)).Content).DataContext;
                     if (vm._NetWork.IsConnected == false)

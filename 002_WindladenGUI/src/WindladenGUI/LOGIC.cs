@@ -198,13 +198,11 @@ namespace WindladenGUI
             }
 
             /// <summary>
-            /// Returns a shallow copy of this row.
+            /// Returns a copy of this row, made as copy makes it.
             /// </summary>
             public object Clone()
             {
-                // This shares state exactly like copy: the clone uses the same _isCorrect list,
-                // _errors dictionary and event subscribers as this row.
-                return this.MemberwiseClone();
+                return this.copy();
             }
 
 
@@ -753,7 +751,7 @@ namespace WindladenGUI
             /// key: data-grid property-name.<br>
             /// value: input-error information
             /// </summary>
-            private readonly Dictionary<string, string> _errors = new Dictionary<string, string>();
+            private Dictionary<string, string> _errors = new Dictionary<string, string>();
 
 
 
@@ -1189,11 +1187,13 @@ namespace WindladenGUI
             /// <returns></returns>
             public ruleDataGrid copy()
             {
-                // MemberwiseClone copies every field, so the copy shares the _isCorrect list and
-                // the _errors dictionary with this row. It also shares the PropertyChanged
-                // subscribers. Calling checkCorrect or reading the indexer on one row changes what
-                // the other reports.
+                // MemberwiseClone copies every field; the copy then gets its own _isCorrect list
+                // and _errors dictionary and no subscribers, so checking or editing one row does
+                // not change what the other reports or raises.
                 ruleDataGrid retVal = (ruleDataGrid)this.MemberwiseClone();
+                retVal._isCorrect = new List<bool>(_isCorrect);
+                retVal._errors = new Dictionary<string, string>(_errors);
+                retVal.PropertyChanged = null;
                 // The setters raise PropertyChanged only when the value differs, and these values
                 // equal what MemberwiseClone already copied. So these assignments raise nothing
                 // and change no field.

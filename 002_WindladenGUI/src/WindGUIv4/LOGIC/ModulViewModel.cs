@@ -64,10 +64,10 @@ namespace WindGUIv4.LOGIC
             switch (Thread.CurrentThread.CurrentUICulture.ToString())
             {
                 case "de-DE":
-                    destination = textEnglish;
+                    destination = textGerman;
                     break;
                 case "en":
-                    destination = textGerman;
+                    destination = textEnglish;
                     break;
                 default:
                     destination = textEnglish;
@@ -185,7 +185,7 @@ namespace WindGUIv4.LOGIC
         {
             if (HasExtendedParameters == true)
             {
-                _IRSD[1].Maximum = 200;
+                _IRSD[1].Maximum = 9999;
                 _IRSD[3].Maximum = 9999;
                 _IRSD[5].Maximum = 9999;
                 _IRSD[7].Maximum = 9999;
@@ -633,9 +633,17 @@ namespace WindGUIv4.LOGIC
             string password = "<FTP_PASSWORD>";
 
             string substr = str + mip + port;
-            // The window is hidden before the upload.
+            // The window is hidden before the upload, and shown again with the edited text when
+            // the upload fails.
             IsCommentWindowVisible = false;
-            UploadFile(substr, username, password);
+            try
+            {
+                UploadFile(substr, username, password);
+            }
+            catch (Exception)
+            {
+                IsCommentWindowVisible = true;
+            }
         }
         public void ExecuteCmdFileAbort(object parameter)
         {
@@ -701,7 +709,8 @@ namespace WindGUIv4.LOGIC
         }
         public void CloseWindowByName(string name)
         {
-            for (int i = 0; i < Application.Current.Windows.Count; i++)
+            // Counting down, since a closed window leaves the list and the later ones move up.
+            for (int i = Application.Current.Windows.Count - 1; i >= 0; i--)
             {
                 // The window title is matched by substring, so every window whose title contains
                 // name is closed.
@@ -1206,6 +1215,16 @@ namespace WindGUIv4.LOGIC
                     loadTHC(thc);
                 }catch{}
                 try {
+                    // The file's NOTEOFF flags, one per bank, replace the local ones before they
+                    // are sent. Without them ElementAt throws and nothing is sent.
+                    _ano.A = bools.ElementAt(0);
+                    _ano.B = bools.ElementAt(1);
+                    _ano.C = bools.ElementAt(2);
+                    _ano.D = bools.ElementAt(3);
+                    _ano.E = bools.ElementAt(4);
+                    _ano.F = bools.ElementAt(5);
+                    _ano.G = bools.ElementAt(6);
+                    _ano.H = bools.ElementAt(7);
                     sendBoolPropertyToModul(_ano, EnumWind.eWindData.E_CONFIG_ALLNOTESOFF);
                 } catch { }
                 try {

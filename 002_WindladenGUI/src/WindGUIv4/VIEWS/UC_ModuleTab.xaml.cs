@@ -1055,13 +1055,14 @@ namespace WindGUIv4.VIEWS
                 {
                     if (!_ViewModel.IsForcedReset)
                     {
-
+                        // Disconnecting first clears IsConnected, which the main window checks to
+                        // close this module's tab.
+                        _ViewModel._NetWork.disconnect();
                         Dispatcher.Invoke(() =>
                         {
                             RoutedEventArgs args = new RoutedEventArgs(EventConnectionLost, _ViewModel);
                             RaiseEvent(args);
                         });
-                        _ViewModel._NetWork.disconnect();
                     }
                     else
                     {
@@ -1213,7 +1214,8 @@ namespace WindGUIv4.VIEWS
         {
 
             // Leaving tab 2 stops every calibration mode and tells the module to stop its
-            // calibration output.
+            // calibration output; leaving tab 3 switches solo/mute off, and coming back switches
+            // the chosen solo or mute on again.
             if (_TabView.SelectedIndex != 2)
             {
                 _ViewModel._update.calibrationTonStatus = false;
@@ -1223,13 +1225,17 @@ namespace WindGUIv4.VIEWS
                 _ViewModel._NetWork.dataTransfer(eWindData.E_PIPE_NO, 'W', 0, 0, 0, 0, 5);
                 _ViewModel._NetWork.dataTransfer(eWindData.E_CALIB_ALL_ACTIVE, 'W', 0, 0, 0, 0, 5);
             }
-            else if (_TabView.SelectedIndex != 3)
+            if (_TabView.SelectedIndex != 3)
             {
                 if (_ViewModel._update.isSoloMute)
                 {
                     _ViewModel._update.isSoloMute = false;
                     _ViewModel._NetWork.dataTransfer(eWindData.E_RULES_MUTE_AND_SOLO_ACTIVE, 'W', 0, 0, 0, 0, 5);
                 }
+            }
+            else if (_ViewModel._SoloMute.Selected != ESOLOMUTE.E_DEACTIVE)
+            {
+                _ViewModel.ExecuteCmdSoloMute(null);
             }
             if (_TabView.SelectedIndex != 0)
             {

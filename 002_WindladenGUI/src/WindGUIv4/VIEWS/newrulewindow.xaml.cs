@@ -144,9 +144,9 @@ namespace WindGUIv4.VIEWS
 
             InitializeComponent();
             this.DataContext = _data;
-            // The isExtended flag is passed as isChecked here, so the service or calibration
-            // layout applies only when isExtended is false; isService itself is not read.
-            isServiceRouteCheck(isExtended, isCalib);
+            // isServiceRouteCheck applies the service or calibration layout when its first
+            // argument is false.
+            isServiceRouteCheck(!isService, isCalib);
 
         }
         private void butAddRouting_Click(object sender, RoutedEventArgs e)

@@ -490,9 +490,13 @@ namespace WindladenGUI.LOGIC
                     using (WindNet objConnection = new WindNet())
                     {
                         int index = _NetworkAdapter.IndexNumber;
-                        // If IndexNumber is outside InterfaceList, ElementAt throws inside the
-                        // task, and nothing after it runs, including IsBusy = false.
-                        adapterIPList = objConnection.DiscoverModules(_NetworkAdapter.InterfaceList.ElementAt(index).Id);
+                        // If IndexNumber is outside InterfaceList or the search fails, the list
+                        // stays empty and IsBusy is still cleared below.
+                        try
+                        {
+                            adapterIPList = objConnection.DiscoverModules(_NetworkAdapter.InterfaceList.ElementAt(index).Id);
+                        }
+                        catch (Exception) { }
                     }
 
                     // AddToList posts its adds through BeginInvoke, so right after Clear this is
@@ -525,7 +529,11 @@ namespace WindladenGUI.LOGIC
                     using (WindNet objConnection = new WindNet())
                     {
                         int index = _NetworkAdapter.IndexNumber;
-                        adapterIPList = objConnection.DiscoverModules(_NetworkAdapter.InterfaceList.ElementAt(index).Id);
+                        try
+                        {
+                            adapterIPList = objConnection.DiscoverModules(_NetworkAdapter.InterfaceList.ElementAt(index).Id);
+                        }
+                        catch (Exception) { }
                     }
                     int oldModuleListCount = _modulList.Count;
 
@@ -613,20 +621,21 @@ namespace WindladenGUI.LOGIC
         }
         public void ExecuteCmdConnectManualByIp(object parameter)
         {
-            if (IsAlreadyConnected(IpInputMask) == false)
+            // IPAddress.Parse throws on input it cannot read. The command is only enabled while
+            // IsIpValid holds for the unstripped text.
+            IPAddress addr = IPAddress.Parse(IpAddressLeadingZeroRemoval(IpInputMask));
+            if (IsAlreadyConnected(addr.ToString()) == false)
             {
-                // IPAddress.Parse throws on input it cannot read. The command is only enabled
-                // while IsIpValid holds for the unstripped text.
-                AddToList(_modulList.Count, null, IPAddress.Parse(IpAddressLeadingZeroRemoval(IpInputMask)));
+                AddToList(_modulList.Count, null, addr);
                 Task.Run(() =>
                 {
                     Thread.Sleep(50);
                     Application.Current.Dispatcher.BeginInvoke((Action)(() => {
 
                         // Both the Add from AddToList and this call go through the same dispatcher
-                        // in posting order. Last() is therefore the entry just queued, as long as
-                        // it was actually added.
-                        _modulList.Last().ExecuteCmdConnect(null);
+                        // in posting order, so the entry for the address is listed by now, whether
+                        // it was just added or was already there.
+                        _modulList.Last(m => m.IpModulInfo == addr.ToString()).ExecuteCmdConnect(null);
                     }));   
 
                 });

@@ -12,12 +12,14 @@ namespace WindladenGUI.LOGIC
             public event PropertyChangedEventHandler PropertyChanged;
 
             /// <summary>
-            /// The clone is shallow and shares _data with the original. Flag changes on either
-            /// object appear in both, and subscribers are copied too.
+            /// The clone gets its own list of flags, so flag changes on either object leave the
+            /// other alone. Subscribers are copied too.
             /// </summary>
             public object Clone()
             {
-                return MemberwiseClone();
+                boolProperty copy = (boolProperty)MemberwiseClone();
+                copy._data = new List<bool>(_data);
+                return copy;
             }
             public boolProperty()
             {

@@ -50,10 +50,9 @@ namespace WindladenGUI.LOGIC
                 }
             }
             /// <summary>
-            /// thc and boolProperty clone shallowly, so their inner lists stay shared with the
-            /// arguments and later edits to the sources show up here. modus gets its own list, and
-            /// GlobalAllNotesOff holds only value fields, so their clones are independent. No
-            /// argument may be null.
+            /// thc, modus, boolProperty and the rule row clone with lists of their own, and
+            /// GlobalAllNotesOff holds only value fields, so later edits to the sources do not show
+            /// up here. No argument may be null.
             /// </summary>
             public void SetData(thc _thc, modus _modus, boolProperty _noteOff,boolProperty _noteStrict, ruleDataGrid _parameter, GlobalAllNotesOff _globalData)
             {

@@ -44,6 +44,7 @@ namespace WindladenGUI.LOGIC
                             // are split below.
                             dataArray.Add(row.ElementAt(0));
                         }
+                        reader.Close();
 
                         foreach (var _value in dataArray)
                         {
@@ -148,8 +149,10 @@ namespace WindladenGUI.LOGIC
                 stringToWrite += "#;SP;SCN;SN;RP;RCN;NS;NE;BS;BE;FST;TR;PLYMD;COMMENT\n";
                 for (int i = 0, j = rulesData.Count; i < j; i++)
                 {
-                    int RCN = int.Parse(rulesData.ElementAt(i).dgRecvChn);
-                    int SCN = int.Parse(rulesData.ElementAt(i).dgStopChn);
+                    int RCN;
+                    int.TryParse(rulesData.ElementAt(i).dgRecvChn, out RCN);
+                    int SCN;
+                    int.TryParse(rulesData.ElementAt(i).dgStopChn, out SCN);
                     SCN--;
                     // Values are written unquoted. loadRules splits on every ';', so a ';' inside
                     // a comment becomes an extra field on reload.
@@ -251,10 +254,10 @@ namespace WindladenGUI.LOGIC
                 string _list = savefile.FileName;
                 try
                 {
-                    // Cleared before reading, so any failure afterwards, hidden by the empty
-                    // catch, leaves the grid empty or partly filled.
+                    // The file is read whole before the grid is cleared, so a cancelled dialog
+                    // (empty name) or a file that cannot be read leaves the grid as it was.
+                    var lines = File.ReadAllLines(_list);
                     data.Clear();
-                    var lines = File.ReadLines(_list);
 
                     for (int i = 0, j = lines.Count(); i < j; i++)
                     {

@@ -128,7 +128,7 @@ namespace WindladenGUI.LOGIC
             try
             {
                 _modulIP = new IPEndPoint(IPAddress.Any, 0);
-                _modulIP.Address = IPAddress.Parse(_group);
+                _modulIP.Address = IPAddress.Any;
                 EndPoint tmpRemote = _modulIP;
                 // 65536 bytes holds the largest UDP datagram, and the length passed to
                 // BeginReceiveFrom must match this size.
@@ -156,7 +156,7 @@ namespace WindladenGUI.LOGIC
         {
             Socket sock = (Socket)result.AsyncState;
             _modulIP = new IPEndPoint(IPAddress.Any, 0);
-            _modulIP.Address = IPAddress.Parse(_group);
+            _modulIP.Address = IPAddress.Any;
             int recLen;
 
             try
@@ -207,9 +207,10 @@ namespace WindladenGUI.LOGIC
                 {
                     oPkt = null;
                 }
-                if (oPkt != null)
+                // A trap without variables, or whose first value is not a number, is skipped.
+                int id;
+                if (oPkt != null && oPkt.Pdu.VbList.Count > 0 && int.TryParse(oPkt.Pdu.VbList[0].Value.ToString(), out id))
                 {
-                    int id = int.Parse(oPkt.Pdu.VbList[0].Value.ToString());
                     // Id 1337 is reported as "Ping". Every other id is passed on as its decimal
                     // text.
                     if (id == 1337)

@@ -22,12 +22,14 @@ namespace WindladenGUI.LOGIC
             }
 
             /// <summary>
-            /// The clone is shallow and shares _data with the original. Writing thcA on either
-            /// object shows up in both. Subscribers are copied as well.
+            /// The clone gets its own list of values, so writing thcA on either object leaves the
+            /// other alone. Subscribers are copied as well.
             /// </summary>
             public object Clone()
             {
-                return MemberwiseClone();
+                thc copy = (thc)MemberwiseClone();
+                copy._data = new List<int>(_data);
+                return copy;
             }
             /// <summary>
             /// Copies each value through the setters into this instance's own list, so only banks
