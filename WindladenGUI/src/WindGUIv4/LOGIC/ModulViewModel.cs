@@ -889,8 +889,6 @@ namespace WindGUIv4.LOGIC
         }
         public bool CanExecuteCmdRouteDuplicate(object parameter)
         {
-            if (this == null)
-                return false;
             return (_update.isConnected == false) ? false : (_isRouteSelected == true && _allowToAddRoute == true && _RoutingTable.Count > 0) ? true : false;
         }
 
@@ -942,8 +940,6 @@ namespace WindGUIv4.LOGIC
         }
         public bool CanExecuteCmdRouteChange(object parameter)
         {
-            if (this == null)
-                return false;
             return (_update.isConnected == false) ? false : (_isRouteSelected == true && _RoutingTable.Count > 0) ? true : false;
         }
         public void ExecuteCmdRouteDelete(object parameter)
@@ -1014,12 +1010,7 @@ namespace WindGUIv4.LOGIC
         }
         public bool CanExecuteCmdRouteNew(object parameter)
         {
-            if (this == null)
-                return false;
-            else 
-            {
-                return (_update.isConnected == false) ? false : ((_allowToAddRoute == false) ? false : true);
-            }
+            return (_update.isConnected == false) ? false : ((_allowToAddRoute == false) ? false : true);
         }
 
         public void ExcecuteCmdRouteDescription(object parameter)
@@ -1029,16 +1020,12 @@ namespace WindGUIv4.LOGIC
 
         public bool CanExecuteCmdIsRoutingUpload(object parameter)
         {
-            if (this == null)
-                return false;
             // Upload needs a connection, no routing red flag, valid chest name, project number and
             // version, and at least one row.
             return (_update.isConnected == false) ? false : (_update.RedFlagRouting == true) ? false : (_chestName.IsCorrect && _projectNo.IsCorrect && _routingVersion.IsCorrect && _RoutingTable.Count> 0) ? true : false;
         }
         public bool CanExecuteCmdIsRoutingDownload(object parameter)
         {
-            if (this == null)
-                return false;
             return (_update.isConnected == false) ? false : (_update.DownloadFinished) ? true : false;
         }
         /// <summary>
@@ -1168,8 +1155,6 @@ namespace WindGUIv4.LOGIC
         }
         public bool CanExecuteCmdIsSoloMute(object parameter)
         {
-            if (this == null)
-                return false;
             bool isData = false;
             if (_RoutingTable.Count > 0)
             {
@@ -1326,15 +1311,10 @@ namespace WindGUIv4.LOGIC
         }
         public bool CanExecuteCalibChirpIParamCopied(object parameter)
         {
-            if (this == null)
-                return false;
-            else 
-            {
-                // Pasting calibration values is allowed only during manual chirp, outside tone
-                // calibration, with a copied pipe set.
-                return (_update.isConnected && _update.calibrationChirpAuto == false && _update.calibrationChirpStatus == true &&
-                   _update.calibrationTonStatus == false && CanAddSettings == true) ? true : false;
-            }
+            // Pasting calibration values is allowed only during manual chirp, outside tone
+            // calibration, with a copied pipe set.
+            return (_update.isConnected && _update.calibrationChirpAuto == false && _update.calibrationChirpStatus == true &&
+               _update.calibrationTonStatus == false && CanAddSettings == true) ? true : false;
         }
 
         public void ExecuteCmdCalibChirp(object parameter)
@@ -1365,12 +1345,7 @@ namespace WindGUIv4.LOGIC
         }
         public bool CanExecuteCalibChirpManual(object parameter)
         {
-            if (this == null)
-                return false;
-            else 
-            {
-                return (_update.isConnected && _update.calibrationTonStatus == false && _update.calibrationChirpAuto == false) ? true : false;
-            }
+            return (_update.isConnected && _update.calibrationTonStatus == false && _update.calibrationChirpAuto == false) ? true : false;
         }
 
         public void ExecuteCmdCalibSetChirpSingle(object parameter)
@@ -1430,22 +1405,12 @@ namespace WindGUIv4.LOGIC
         }
         public bool CanExecuteCalibSetChirpPoint(object parameter)
         {
-            if (this == null)
-                return false;
-            else
-            {
-                // Chirp values can be pasted only while no chirp or tone calibration is running.
-                return (_update.isConnected && _update.calibrationChirpStatus == false &&  _update.calibrationTonStatus == false && CanAddSettings == true) ? true : false;
-            }
+            // Chirp values can be pasted only while no chirp or tone calibration is running.
+            return (_update.isConnected && _update.calibrationChirpStatus == false &&  _update.calibrationTonStatus == false && CanAddSettings == true) ? true : false;
         }
         public bool CanExecuteCalibChirpAutoExclusive(object parameter)
         {
-            if (this == null)
-                return false;
-            else 
-            {
-                return (_update.isConnected && _update.calibrationChirpStatus == false && _update.calibrationTonStatus == false) ? true : false;
-            }
+            return (_update.isConnected && _update.calibrationChirpStatus == false && _update.calibrationTonStatus == false) ? true : false;
         }
         public void ExecuteCmdCalibSetRepStak(object param)
         {
@@ -1486,12 +1451,7 @@ namespace WindGUIv4.LOGIC
         }
         public bool CanExecute_CalibrationModeTone(object parameter)
         {
-            if (this == null)
-                return false;
-            else 
-            {
-                return (_update.isConnected && _update.calibrationTonStatus == true) ? true : false;
-            }
+            return (_update.isConnected && _update.calibrationTonStatus == true) ? true : false;
 
         }
         /// <summary>
@@ -1540,12 +1500,7 @@ namespace WindGUIv4.LOGIC
         }
         public bool CanExecuteCmdCalibTonExclusive(object parameter)
         {
-            if (this == null)
-                return false;
-            else 
-            {
-                return (_update.isConnected && _update.calibrationChirpStatus == false && _update.calibrationChirpAuto == false) ? true : false;
-            }
+            return (_update.isConnected && _update.calibrationChirpStatus == false && _update.calibrationChirpAuto == false) ? true : false;
         }
         public void ExecuteCmdSliderPWM(object parameter)
         {
@@ -1607,12 +1562,7 @@ namespace WindGUIv4.LOGIC
         }
         public bool CanExecuteCalibrationChirpService(object parameter)
         {
-            if (this == null)
-                return false;
-            else
-            {
-                return (_update.isConnected && _update.calibrationChirpStatus == false) ? true : false;
-            }
+            return (_update.isConnected && _update.calibrationChirpStatus == false) ? true : false;
         }
         public void ExecuteCmdMidiParameter(object parameter)
         {
@@ -1675,12 +1625,7 @@ namespace WindGUIv4.LOGIC
         }
         public bool CanExecuteCmdDynamic(object parameter)
         {
-            if (this == null)
-                return false;
-            else
-            {
-                return (_update.isConnected && _update.dynamicStatus) ? true : false;
-            }
+            return (_update.isConnected && _update.dynamicStatus) ? true : false;
         }
         public bool CanExecuteCmdCopyTo(object parameter)
         {
@@ -2103,12 +2048,7 @@ namespace WindGUIv4.LOGIC
         /// </summary>
         public bool CanExecuteCmdPrevNext(object parameter)
         {
-            if (this == null)
-                return false;
-            else
-            {
-                return (_update.isConnected && _update.calibrationChirpStatus == false) ? true : false;
-            }
+            return (_update.isConnected && _update.calibrationChirpStatus == false) ? true : false;
         }
 
         /// <summary>
