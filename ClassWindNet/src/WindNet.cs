@@ -547,7 +547,7 @@ namespace ClassWindNet
         public void dataTransfer(EnumWind.eWindData type, char direction, string data, int delay)
         {
             string strNetData = "";
-            EnumWind.strNetData sDataString = new EnumWind.strNetData();
+            EnumWind.strNetData sDataString;
             char dataType = (char)type;
 
             switch (type)

@@ -102,12 +102,11 @@ namespace WindGUIv4
                 for (int i = 0; i < _ModulConnectionManager.TabItemList.Count; i++)
                 {
                     {
-                        TabItem ti = new TabItem();
-                        ti = _ModulConnectionManager.TabItemList.ElementAt(i);
+                        TabItem ti = _ModulConnectionManager.TabItemList.ElementAt(i);
                         if (ti.Content.GetType() == typeof(UC_ModuleTab))
                         {
                             ModulViewModel vm = (ModulViewModel)((UC_ModuleTab)ti.Content).DataContext;
-                            ModulViewModel MVNew = (ModulViewModel)e.OriginalSource; ;
+                            ModulViewModel MVNew = (ModulViewModel)e.OriginalSource;
                             vm.CopyInformation.Ip = MVNew._ipData.IpModulInfo;
                             vm.CopyInformation.setPipe(MVNew._data._network.CurrentPipe);
                             vm._copyParamSet = MVNew._copyParamSet.Clone();
@@ -122,12 +121,11 @@ namespace WindGUIv4
                 for (int i = 0; i < _ModulConnectionManager.TabItemList.Count; i++)
                 {
                     {
-                        TabItem ti = new TabItem();
-                        ti = _ModulConnectionManager.TabItemList.ElementAt(i);
+                        TabItem ti = _ModulConnectionManager.TabItemList.ElementAt(i);
                         if (ti.Content.GetType() == typeof(UC_ModuleTab))
                         {
                             ModulViewModel vm = (ModulViewModel)((UC_ModuleTab)ti.Content).DataContext;
-                            ModulViewModel MVNew = (ModulViewModel)e.OriginalSource; ;
+                            ModulViewModel MVNew = (ModulViewModel)e.OriginalSource;
                             // Each target's sync flag is cleared before it receives the copied
                             // table.
                             vm._routingsSynced.A = false;
@@ -169,7 +167,7 @@ namespace WindGUIv4
                         if (ti.Content.GetType() == typeof(UC_ModuleTab))
                         {
                             ModulViewModel vm = (ModulViewModel)((UC_ModuleTab)ti.Content).DataContext;
-                            ModulViewModel MVNew = (ModulViewModel)e.OriginalSource; ;
+                            ModulViewModel MVNew = (ModulViewModel)e.OriginalSource;
                             // Only the tab whose module address matches the sender is made
                             // visible.
                             if (vm._ipData.IpModulInfo == MVNew._ipData.IpModulInfo)
@@ -186,8 +184,7 @@ namespace WindGUIv4
                 for (int i = 0; i < _ModulConnectionManager.TabItemList.Count; i++) //#0 ist das NG Setup Page
                 {
                     {
-                        TabItem ti = new TabItem();
-                        ti = _ModulConnectionManager.TabItemList.ElementAt(i);
+                        TabItem ti = _ModulConnectionManager.TabItemList.ElementAt(i);
                         if (ti.Content.GetType() == typeof(UC_ModuleTab))
                         {
                             ModulViewModel vm = (ModulViewModel)((UC_ModuleTab)ti.Content).DataContext;
@@ -317,7 +314,6 @@ namespace WindGUIv4
         {
             int nrOfModuls = (int)Properties.Settings.Default["IPLIST"];
             int idxSelected = (int)Properties.Settings.Default["IPSELECTED"];
-            ObservableCollection<string> tmpList = new ObservableCollection<string>();
             string key = "IP";
             for (int i = 0; i < nrOfModuls; i++)
             {

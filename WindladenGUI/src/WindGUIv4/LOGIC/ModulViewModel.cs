@@ -847,8 +847,7 @@ namespace WindGUIv4.LOGIC
         {
             for (int i = 0; i < _CopiedRoutingTable.Count; i++)
             {
-                ruleDataGrid newData = new ruleDataGrid();
-                newData = _CopiedRoutingTable.ElementAt(i).copy();
+                ruleDataGrid newData = _CopiedRoutingTable.ElementAt(i).copy();
                 newData.dgChecked = false;
                 addRules(newData);
                 _routingsSynced.A = true;
@@ -907,8 +906,7 @@ namespace WindGUIv4.LOGIC
             {
                 if (_RoutingTable.ElementAt(i).dgChecked == true)
                 {
-                    ruleDataGrid newData = new ruleDataGrid();
-                    newData = _RoutingTable.ElementAt(i).copy();
+                    ruleDataGrid newData = _RoutingTable.ElementAt(i).copy();
                     newData.dgChecked = false;
                     addRules(newData);
                 }
@@ -926,8 +924,7 @@ namespace WindGUIv4.LOGIC
                 {
                     if (_RoutingTable.ElementAt(i).dgChecked == true)
                     {
-                        ruleDataGrid newData = new ruleDataGrid();
-                        newData = _RoutingTable.ElementAt(i).copy();
+                        ruleDataGrid newData = _RoutingTable.ElementAt(i).copy();
                         newData.dgChecked = false;
                         _CopiedRoutingTable.Add(newData);
                         _isRouteCopied = true;
@@ -1063,7 +1060,6 @@ namespace WindGUIv4.LOGIC
             // Example: 5 rows go to slots 0..4, followed by count 5.
             int j = 0;
             string strData = "";
-            ruleDataGrid dataGridRow = new ruleDataGrid();
 
             foreach (ruleDataGrid data in _RoutingTable)
             {
@@ -1508,7 +1504,6 @@ namespace WindGUIv4.LOGIC
             // The slider value is divided by 4 before sending. Example: 1023 is sent as 255.
             short dta16BitMsb = (short)(slider.Value / 4);
             int tag = int.Parse(slider.Tag.ToString());
-            int bankNo = _data._network.CurrentPipe / 12;
             if (_update.isConnected == true)
             {
                 _NetWork.dataTransfer(EnumWind.eWindData.E_PIPE_NO, 'W', _data._network.CurrentPipe, 0, 0, 0, 0);
@@ -2407,7 +2402,6 @@ namespace WindGUIv4.LOGIC
             _velo = new velo(_modus);
             _currentNo = 0;
             IsForcedReset = false;
-            IsForcedReset = false;
             _routingsSynced.A = true;
             _copyConfiguration = new ConfigurationPageData();
         }
@@ -2482,12 +2476,10 @@ namespace WindGUIv4.LOGIC
             _modus = mod;
             _ipAddr = ipList;
             _parameterList = paramData;
-            _privateMod = new ruleDataGrid();
             _privateMod = _reducedDataMode6;
             _nOffS = noteOffStrict;
             _ano = allNotesOff;
             _thc = THC;
-            _privateText = new bankAndPipeStr();
             _text = text;
             _extMidi = extM;
             _followOut = follow;
@@ -2497,7 +2489,6 @@ namespace WindGUIv4.LOGIC
             _tabVisible = tabVis;
             _velo = velData;
             _currentNo = 0;
-            IsForcedReset = false;
             IsForcedReset = false;
         }
 

@@ -390,8 +390,6 @@ namespace WindGUIv4.VIEWS
                     if (int.Parse(arr[4].ToString()) > 11)
                     {
                         _ViewModel._GlobalAllNotesOff.Visible = true;
-                        // filler is computed but never read.
-                        int filler = int.Parse(arr[4].ToString()) - 10;
                         return (true, "OK");
                     }
                     else

@@ -127,7 +127,7 @@ namespace WindGUIv4.VIEWS
             // The original reference is kept so an abort in service mode can write into it, while
             // edits go to a copy bound as DataContext.
             _origData = data;
-            _data = data.copy(); ;
+            _data = data.copy();
 
             InitializeComponent();
             this.DataContext = _data;
@@ -138,7 +138,7 @@ namespace WindGUIv4.VIEWS
         public NewRuleWindow(ruleDataGrid data, bool isExtended, bool isService, bool isCalib)
         {
             _data = new ruleDataGrid();
-            _data = data.copy(); ;
+            _data = data.copy();
            _origData = new ruleDataGrid();
             _origData = data;
 

@@ -740,10 +740,9 @@ namespace WindladenGUI.LOGIC
                 {
                     data.IsConnected = false;
                     
-                    TabItem tmp = new TabItem();
                     for (int i = 0; i < TabItemList.Count; i++)
                     {
-                        tmp = TabItemList.ElementAt(i);
+                        TabItem tmp = TabItemList.ElementAt(i);
                         // The overview header never equals an address, so only module tabs reach
                         // this cast. It requires the content to be UC_ModuleTab with a
                         // ModulViewModel as its DataContext.
