@@ -106,10 +106,10 @@ namespace WindGUIv4
                         if (ti.Content.GetType() == typeof(UC_ModuleTab))
                         {
                             ModulViewModel vm = (ModulViewModel)((UC_ModuleTab)ti.Content).DataContext;
-                            ModulViewModel MVNew = (ModulViewModel)e.OriginalSource;
-                            vm.CopyInformation.Ip = MVNew._ipData.IpModulInfo;
-                            vm.CopyInformation.setPipe(MVNew._data._network.CurrentPipe);
-                            vm._copyParamSet = MVNew._copyParamSet.Clone();
+                            ModulViewModel source = (ModulViewModel)e.OriginalSource;
+                            vm.CopyInformation.Ip = source._ipData.IpModulInfo;
+                            vm.CopyInformation.setPipe(source._data._network.CurrentPipe);
+                            vm._copyParamSet = source._copyParamSet.Clone();
                             vm.CanAddSettings = true;
                         }
                     }
@@ -125,11 +125,11 @@ namespace WindGUIv4
                         if (ti.Content.GetType() == typeof(UC_ModuleTab))
                         {
                             ModulViewModel vm = (ModulViewModel)((UC_ModuleTab)ti.Content).DataContext;
-                            ModulViewModel MVNew = (ModulViewModel)e.OriginalSource;
+                            ModulViewModel source = (ModulViewModel)e.OriginalSource;
                             // Each target's sync flag is cleared before it receives the copied
                             // table.
                             vm._routingsSynced.A = false;
-                            vm._CopiedRoutingTable = MVNew._CopiedRoutingTable;
+                            vm._CopiedRoutingTable = source._CopiedRoutingTable;
                             vm.CanAddRoutings = true;
                         }
                     }
@@ -167,10 +167,10 @@ namespace WindGUIv4
                         if (ti.Content.GetType() == typeof(UC_ModuleTab))
                         {
                             ModulViewModel vm = (ModulViewModel)((UC_ModuleTab)ti.Content).DataContext;
-                            ModulViewModel MVNew = (ModulViewModel)e.OriginalSource;
+                            ModulViewModel source = (ModulViewModel)e.OriginalSource;
                             // Only the tab whose module address matches the sender is made
                             // visible.
-                            if (vm._ipData.IpModulInfo == MVNew._ipData.IpModulInfo)
+                            if (vm._ipData.IpModulInfo == source._ipData.IpModulInfo)
                             {
                                 _ModulConnectionManager.TabItemList.ElementAt(i).Visibility = Visibility.Visible;
                             }

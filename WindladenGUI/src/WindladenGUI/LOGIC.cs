@@ -298,19 +298,19 @@ namespace WindladenGUI
                     // HasErrors as a side effect. A field's entry is updated only when that
                     // field's name is queried. Any parse failure counts as an error through the
                     // catch: null, non-numeric text, or a number beyond the int range.
-                    int test = 0;
-                    string temp = "";
+                    int number = 0;
+                    string message = "";
                     switch (propertyName)
                     {
                         case "dgStopPort":
-                            temp = "Der Stop-Port muss zwischen 0-63 liegen!";
+                            message = "Der Stop-Port muss zwischen 0-63 liegen!";
                             try
                             {
-                                test = int.Parse(_stopPort);
-                                if (test < 0 || test > 63)
+                                number = int.Parse(_stopPort);
+                                if (number < 0 || number > 63)
                                 {
-                                    if (!_errors.ContainsKey("dgStopPort")) _errors.Add("dgStopPort", temp);
-                                    return temp;
+                                    if (!_errors.ContainsKey("dgStopPort")) _errors.Add("dgStopPort", message);
+                                    return message;
                                 }
                                 else
                                 {
@@ -335,18 +335,18 @@ namespace WindladenGUI
                             }
                             catch
                             {
-                                if (!_errors.ContainsKey("dgStopPort")) _errors.Add("dgStopPort", temp);
-                                return temp;
+                                if (!_errors.ContainsKey("dgStopPort")) _errors.Add("dgStopPort", message);
+                                return message;
                             }
                         case "dgStopChn":
-                            temp = "Der Stop-Kanal muss zwischen 1-16 liegen!";
+                            message = "Der Stop-Kanal muss zwischen 1-16 liegen!";
                             try
                             {
-                                test = int.Parse(_stopChn);
-                                if (test < 1 || test > 16)
+                                number = int.Parse(_stopChn);
+                                if (number < 1 || number > 16)
                                 {
-                                    if (!_errors.ContainsKey("dgStopChn")) _errors.Add("dgStopChn", temp);
-                                    return temp;
+                                    if (!_errors.ContainsKey("dgStopChn")) _errors.Add("dgStopChn", message);
+                                    return message;
                                 }
                                 else
                                 {
@@ -366,18 +366,18 @@ namespace WindladenGUI
                             }
                             catch
                             {
-                                if (!_errors.ContainsKey("dgStopChn")) _errors.Add("dgStopChn", temp);
-                                return temp;
+                                if (!_errors.ContainsKey("dgStopChn")) _errors.Add("dgStopChn", message);
+                                return message;
                             }
                         case "dgStopNote":
-                            temp = "Die Stop-Note muss zwischen 0-127 liegen!";
+                            message = "Die Stop-Note muss zwischen 0-127 liegen!";
                             try
                             {
-                                test = int.Parse(_stopNote);
-                                if (test < 0 || test > 127)
+                                number = int.Parse(_stopNote);
+                                if (number < 0 || number > 127)
                                 {
-                                    if (!_errors.ContainsKey("dgStopNote")) _errors.Add("dgStopNote", temp);
-                                    return temp;
+                                    if (!_errors.ContainsKey("dgStopNote")) _errors.Add("dgStopNote", message);
+                                    return message;
                                 }
                                 else
                                 {
@@ -397,18 +397,18 @@ namespace WindladenGUI
                             }
                             catch
                             {
-                                if (!_errors.ContainsKey("dgStopNote")) _errors.Add("dgStopNote", temp);
-                                return temp;
+                                if (!_errors.ContainsKey("dgStopNote")) _errors.Add("dgStopNote", message);
+                                return message;
                             }
                         case "dgRecvPort":
-                            temp = "Der Receive-Port muss zwischen 0-63 liegen!";
+                            message = "Der Receive-Port muss zwischen 0-63 liegen!";
                             try
                             {
-                                test = int.Parse(_recvPort);
-                                if (test < 0 || test > 63)
+                                number = int.Parse(_recvPort);
+                                if (number < 0 || number > 63)
                                 {
-                                    if (!_errors.ContainsKey("dgRecvPort")) _errors.Add("dgRecvPort", temp);
-                                    return temp;
+                                    if (!_errors.ContainsKey("dgRecvPort")) _errors.Add("dgRecvPort", message);
+                                    return message;
                                 }
                                 else
                                 {
@@ -427,18 +427,18 @@ namespace WindladenGUI
                             }
                             catch
                             {
-                                if (!_errors.ContainsKey("dgRecvPort")) _errors.Add("dgRecvPort", temp);
-                                return temp;
+                                if (!_errors.ContainsKey("dgRecvPort")) _errors.Add("dgRecvPort", message);
+                                return message;
                             }
                         case "dgRecvChn":
-                            temp = "Der Receive-Kanal muss zwischen 1-16 liegen!";
+                            message = "Der Receive-Kanal muss zwischen 1-16 liegen!";
                             try
                             {
-                                test = int.Parse(_recvChn);
-                                if (test < 1 || test > 16)
+                                number = int.Parse(_recvChn);
+                                if (number < 1 || number > 16)
                                 {
-                                    if (!_errors.ContainsKey("dgRecvChn")) _errors.Add("dgRecvChn", temp);
-                                    return temp;
+                                    if (!_errors.ContainsKey("dgRecvChn")) _errors.Add("dgRecvChn", message);
+                                    return message;
                                 }
                                 else
                                 {
@@ -458,20 +458,20 @@ namespace WindladenGUI
                             }
                             catch
                             {
-                                if (!_errors.ContainsKey("dgRecvChn")) _errors.Add("dgRecvChn", temp);
-                                return temp;
+                                if (!_errors.ContainsKey("dgRecvChn")) _errors.Add("dgRecvChn", message);
+                                return message;
                             }
                         case "dgStartNote":
                             // The start note and end note accept 1-127, while the stop note also
                             // accepts 0.
-                            temp = "Die Start-Note muss zwischen 1-127 liegen!";
+                            message = "Die Start-Note muss zwischen 1-127 liegen!";
                             try
                             {
-                                test = int.Parse(_startNote);
-                                if (test < 1 || test > 127)
+                                number = int.Parse(_startNote);
+                                if (number < 1 || number > 127)
                                 {
-                                    if (!_errors.ContainsKey("dgStartNote")) _errors.Add("dgStartNote", temp);
-                                    return temp;
+                                    if (!_errors.ContainsKey("dgStartNote")) _errors.Add("dgStartNote", message);
+                                    return message;
                                 }
                                 else
                                 {
@@ -490,18 +490,18 @@ namespace WindladenGUI
                             }
                             catch
                             {
-                                if (!_errors.ContainsKey("dgStartNote")) _errors.Add("dgStartNote", temp);
-                                return temp;
+                                if (!_errors.ContainsKey("dgStartNote")) _errors.Add("dgStartNote", message);
+                                return message;
                             }
                         case "dgEndNote":
-                            temp = "Die End-Note muss zwischen 1-127 liegen!";
+                            message = "Die End-Note muss zwischen 1-127 liegen!";
                             try
                             {
-                                test = int.Parse(_endNote);
-                                if (test < 1 || test > 127)
+                                number = int.Parse(_endNote);
+                                if (number < 1 || number > 127)
                                 {
-                                    if (!_errors.ContainsKey("dgEndNote")) _errors.Add("dgEndNote", temp);
-                                    return temp;
+                                    if (!_errors.ContainsKey("dgEndNote")) _errors.Add("dgEndNote", message);
+                                    return message;
                                 }
                                 else
                                 {
@@ -521,11 +521,11 @@ namespace WindladenGUI
                             }
                             catch
                             {
-                                if (!_errors.ContainsKey("dgEndNote")) _errors.Add("dgEndNote", temp);
-                                return temp;
+                                if (!_errors.ContainsKey("dgEndNote")) _errors.Add("dgEndNote", message);
+                                return message;
                             }
                         case "dgStartBank":
-                            temp = "Die Startbank muss zwischen A-H liegen!";
+                            message = "Die Startbank muss zwischen A-H liegen!";
                             try
                             {
                                 
@@ -534,12 +534,12 @@ namespace WindladenGUI
                                 // not checked. An empty string throws IndexOutOfRangeException and
                                 // null throws NullReferenceException; both end in the catch as an
                                 // error.
-                                test = (ushort)dgStartBank[0];
-                                test = test - 65;
-                                if (test < 0 || test > 7)
+                                number = dgStartBank[0];
+                                number = number - 65;
+                                if (number < 0 || number > 7)
                                 {
-                                    if (!_errors.ContainsKey("dgStartBank")) _errors.Add("dgStartBank", temp);
-                                    return temp;
+                                    if (!_errors.ContainsKey("dgStartBank")) _errors.Add("dgStartBank", message);
+                                    return message;
                                 }
                                 else
                                 {
@@ -559,22 +559,22 @@ namespace WindladenGUI
                             }
                             catch
                             {
-                                if (!_errors.ContainsKey("dgStartBank")) _errors.Add("dgStartBank", temp);
-                                return temp;
+                                if (!_errors.ContainsKey("dgStartBank")) _errors.Add("dgStartBank", message);
+                                return message;
                             }
                         case "dgEndBank":
-                            temp = "Die Startbank muss zwischen A-H liegen!";
+                            message = "Die Startbank muss zwischen A-H liegen!";
                             try
                             {
 
                                 // This is the same first-letter check as the start bank, giving
                                 // 0-7 for 'A' to 'H'. An empty or null value ends in the catch.
-                                test = (ushort)dgEndBank[0];
-                                test = test - 65;
-                                if (test < 0 || test > 7)
+                                number = dgEndBank[0];
+                                number = number - 65;
+                                if (number < 0 || number > 7)
                                 {
-                                    if (!_errors.ContainsKey("dgEndBank")) _errors.Add("dgEndBank", temp);
-                                    return temp;
+                                    if (!_errors.ContainsKey("dgEndBank")) _errors.Add("dgEndBank", message);
+                                    return message;
                                 }
                                 else
                                 {
@@ -594,20 +594,20 @@ namespace WindladenGUI
                             }
                             catch
                             {
-                                if (!_errors.ContainsKey("dgEndBank")) _errors.Add("dgEndBank", temp);
-                                return temp;
+                                if (!_errors.ContainsKey("dgEndBank")) _errors.Add("dgEndBank", message);
+                                return message;
                             }
                         case "dgFirstOut":
                             // The accepted range is 1-12, the same span as the 1-based number
                             // within a bank that setPipe and intToStr produce.
-                            temp = "Die 1. Note muss zwischen 1-12 liegen!";
+                            message = "Die 1. Note muss zwischen 1-12 liegen!";
                             try
                             {
-                                test = int.Parse(_firstOut);
-                                if (test < 1 || test > 12)
+                                number = int.Parse(_firstOut);
+                                if (number < 1 || number > 12)
                                 {
-                                    if (!_errors.ContainsKey("dgFirstOut")) _errors.Add("dgFirstOut", temp);
-                                    return temp;
+                                    if (!_errors.ContainsKey("dgFirstOut")) _errors.Add("dgFirstOut", message);
+                                    return message;
                                 }
                                 else
                                 {
@@ -627,20 +627,20 @@ namespace WindladenGUI
                             }
                             catch
                             {
-                                if (!_errors.ContainsKey("dgFirstOut")) _errors.Add("dgFirstOut", temp);
-                                return temp;
+                                if (!_errors.ContainsKey("dgFirstOut")) _errors.Add("dgFirstOut", message);
+                                return message;
                             }
                         case "dgTransposition":
                             // Signed input is accepted because int.Parse takes a leading sign, so
                             // "+12" and "-12" both pass, within -96 to 96.
-                            temp = "Die Transposition muss zwischen -96 und +96 liegen";
+                            message = "Die Transposition muss zwischen -96 und +96 liegen";
                             try
                             {
-                                test = int.Parse(_transposition);
-                                if (test < -96 || test > 96)
+                                number = int.Parse(_transposition);
+                                if (number < -96 || number > 96)
                                 {
-                                    if (!_errors.ContainsKey("dgTransposition")) _errors.Add("dgTransposition", temp);
-                                    return temp;
+                                    if (!_errors.ContainsKey("dgTransposition")) _errors.Add("dgTransposition", message);
+                                    return message;
                                 }
                                 else
                                 {
@@ -660,19 +660,19 @@ namespace WindladenGUI
                             }
                             catch
                             {
-                                if (!_errors.ContainsKey("dgTransposition")) _errors.Add("dgTransposition", temp);
-                                return temp;
+                                if (!_errors.ContainsKey("dgTransposition")) _errors.Add("dgTransposition", message);
+                                return message;
                             }
                         case "dgPlayMode":
                             // Only 0, 1 or 2 pass.
-                            temp = "Der Spielmodus muss 0 = normal, 1=odd, 2=even sein!";
+                            message = "Der Spielmodus muss 0 = normal, 1=odd, 2=even sein!";
                             try
                             {
-                                test = int.Parse(_playMode);
-                                if (test < 0 || test > 2)
+                                number = int.Parse(_playMode);
+                                if (number < 0 || number > 2)
                                 {
-                                    if (!_errors.ContainsKey("dgPlayMode")) _errors.Add("dgPlayMode", temp);
-                                    return temp;
+                                    if (!_errors.ContainsKey("dgPlayMode")) _errors.Add("dgPlayMode", message);
+                                    return message;
                                 }
                                 else
                                 {
@@ -692,21 +692,21 @@ namespace WindladenGUI
                             }
                             catch
                             {
-                                if (!_errors.ContainsKey("dgPlayMode")) _errors.Add("dgPlayMode", temp);
-                                return temp;
+                                if (!_errors.ContainsKey("dgPlayMode")) _errors.Add("dgPlayMode", message);
+                                return message;
                             }
                         case "dgComment":
-                            temp = "Das Kommentar darf nicht länger als 20 Zeichen lang sein!";
+                            message = "Das Kommentar darf nicht länger als 20 Zeichen lang sein!";
                             try
                             {
-                                test = _comment.Length;
+                                number = _comment.Length;
                                 // The accepted length is 0-18 characters, so "---" and "service"
                                 // pass. A null comment throws on Length and is reported through
                                 // the catch.
-                                if (test < 0 || test > 18)
+                                if (number < 0 || number > 18)
                                 {
-                                    if (!_errors.ContainsKey("dgComment")) _errors.Add("dgComment", temp);
-                                    return temp;
+                                    if (!_errors.ContainsKey("dgComment")) _errors.Add("dgComment", message);
+                                    return message;
                                 }
                                 else
                                 {
@@ -726,8 +726,8 @@ namespace WindladenGUI
                             }
                             catch
                             {
-                                if (!_errors.ContainsKey("dgComment")) _errors.Add("dgComment", temp);
-                                return temp;
+                                if (!_errors.ContainsKey("dgComment")) _errors.Add("dgComment", message);
+                                return message;
                             }
                         default:
                             return null;
@@ -1621,12 +1621,12 @@ namespace WindladenGUI
                 // letters past 'H'.
                 int oct = _pipeNo / 12;
                 char octChar = (char)(65 + oct);
-                string temp = "get_" + octChar.ToString();
+                string name = "get_" + octChar.ToString();
                 // Reflection call: the bank letter names a getter on _modus, so bank 'C' calls
                 // get_C. If _modus has no public method of that name, GetMethod returns null and
                 // this line throws NullReferenceException. The returned object must unbox to
                 // EMODUS.
-                return (EMODUS)_modus.GetType().GetMethod(temp).Invoke(_modus, null);
+                return (EMODUS)_modus.GetType().GetMethod(name).Invoke(_modus, null);
             }
 
             /// <summary>
@@ -1657,17 +1657,17 @@ namespace WindladenGUI
             private void intToStr()
             {
                 string culture = Thread.CurrentThread.CurrentUICulture.ToString();
-                string temp = "";
+                string playedText = "";
                 switch (culture)
                 {
                     case "de-DE":
-                        temp = "\tAktiver Ausgang: ";
+                        playedText = "\tAktiver Ausgang: ";
                         break;
                     case "en":
-                        temp = "\tActive out: ";
+                        playedText = "\tActive out: ";
                         break;
                     default:
-                        temp = "\tActive out: ";
+                        playedText = "\tActive out: ";
                         break;
                 }
 
@@ -1675,11 +1675,11 @@ namespace WindladenGUI
                 // standard mode that is shown as "\tActive out: B2 (N)".
                 int oct = _pipeNo / 12;
                 int pipe = (_pipeNo % 12)+1;
-                string temp2 = "";
-                temp2 += ((char)(65 + oct)).ToString();
-                temp2 += pipe.ToString();
-                temp += ((char)(65 + oct)).ToString();
-                temp += pipe.ToString();
+                string shortText = "";
+                shortText += ((char)(65 + oct)).ToString();
+                shortText += pipe.ToString();
+                playedText += ((char)(65 + oct)).ToString();
+                playedText += pipe.ToString();
 
                 char octChar = (char)(65 + oct);
                 string name = "get_" + octChar.ToString();
@@ -1690,33 +1690,33 @@ namespace WindladenGUI
                 // An EMODUS value not listed here leaves both texts without a mode suffix.
                 switch (modusPipe) {
                     case EMODUS.E_MSTANDARD:
-                        temp += " (N)";
-                        temp2 += " (N)";
+                        playedText += " (N)";
+                        shortText += " (N)";
                         break;
                     case EMODUS.E_MDYNAMIC:
-                        temp += " (D)";
-                        temp2 += " (D)";
+                        playedText += " (D)";
+                        shortText += " (D)";
                         break;
                     case EMODUS.E_MVELOCITY:
-                        temp += " (V)";
-                        temp2 += " (V)";
+                        playedText += " (V)";
+                        shortText += " (V)";
                         break;
                     case EMODUS.E_MPERKUSSIV:
-                        temp += " (P)";
-                        temp2 += " (P)";
+                        playedText += " (P)";
+                        shortText += " (P)";
                         break;
                     case EMODUS.E_MSTATIC:
-                        temp += " (S)";
-                        temp2 += " (S)";
+                        playedText += " (S)";
+                        shortText += " (S)";
                         break;
 
                 }
                 
                 // ActiveOutShort gets the text without the label, e.g. "B2 (D)". PlayedTbVel gets
                 // the full labelled text with its leading tab.
-                ActiveOutShort = temp2;
+                ActiveOutShort = shortText;
                
-                PlayedTbVel = temp;
+                PlayedTbVel = playedText;
             }
             /// <summary>
             /// backing store variable for velocity property.

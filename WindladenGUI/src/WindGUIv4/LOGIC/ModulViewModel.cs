@@ -577,25 +577,25 @@ namespace WindGUIv4.LOGIC
         #region COMMANDS
         private void InitCommands()
         {
-            CommandDisConnect = new Commands(ExecuteCmdDisConnect, CanExecuteCmdAlwaysTrue);
-            CommandSlider = new Commands(ExecuteCmdSlider, CanExecuteCmdAlwaysTrue);
+            CommandDisConnect = new Commands(ExecuteCmdDisConnect, CanExecuteCmdIsConnected);
+            CommandSlider = new Commands(ExecuteCmdSlider, CanExecuteCmdIsConnected);
             CommandPrevNext = new Commands(ExecuteCmdPrevNext, CanExecuteCmdPrevNext);
-            CommandDynamicOnOff = new Commands(ExecuteCmdDynamicOnOff, CanExecuteCmdAlwaysTrue);
-            CommandModulReset = new Commands(ExecuteCmdModulReset, CanExecuteCmdAlwaysTrue);
-            CommandModulSave = new Commands(ExecuteCmdModulSave, CanExecuteCmdAlwaysTrue);
-            CommandSettingsExport = new Commands(ExecuteCmdExport, CanExecuteCmdAlwaysTrue);
-            CommandSettingsImport = new Commands(ExecuteCmdImport, CanExecuteCmdAlwaysTrue);
+            CommandDynamicOnOff = new Commands(ExecuteCmdDynamicOnOff, CanExecuteCmdIsConnected);
+            CommandModulReset = new Commands(ExecuteCmdModulReset, CanExecuteCmdIsConnected);
+            CommandModulSave = new Commands(ExecuteCmdModulSave, CanExecuteCmdIsConnected);
+            CommandSettingsExport = new Commands(ExecuteCmdExport, CanExecuteCmdIsConnected);
+            CommandSettingsImport = new Commands(ExecuteCmdImport, CanExecuteCmdIsConnected);
             CommandCopyToSinglePipe = new Commands(ExecuteCmdCopyToSinglePipe, CanExecuteCmdCopyTo);
             CommandCopyToBank = new Commands(ExecuteCmdCopyToBank, CanExecuteCmdCopyTo);
             CommandCopyToAllPipe = new Commands(ExecuteCmdCopyToAllPipe, CanExecuteCmdCopyTo);
-            CommandSettingsCopy = new Commands(ExecuteCmdCopyParams, CanExecuteCmdAlwaysTrue);
-            CommandDynamicFunc = new Commands(ExecuteCmdDynamicFunc, CanExecuteCmdAlwaysTrue);
-            CommandModus = new Commands(ExecuteCmdModus, CanExecuteCmdAlwaysTrue);
+            CommandSettingsCopy = new Commands(ExecuteCmdCopyParams, CanExecuteCmdIsConnected);
+            CommandDynamicFunc = new Commands(ExecuteCmdDynamicFunc, CanExecuteCmdIsConnected);
+            CommandModus = new Commands(ExecuteCmdModus, CanExecuteCmdIsConnected);
             CommandAno = new Commands(ExecuteCmdANO, CanExecuteCmdDynamic);
             CommandNoffS = new Commands(ExecuteCmdNoffStrict, CanExecuteCmdDynamic);
-            CommandGlobalAllNotesOff = new Commands(ExecuteCmdGlobalAllNotesOff, CanExecuteCmdAlwaysTrue);
+            CommandGlobalAllNotesOff = new Commands(ExecuteCmdGlobalAllNotesOff, CanExecuteCmdIsConnected);
             CommandRoutingCtrl = new Commands(ExecuteCmdRoutingCtrl, CanExecuteCalibrationChirpService);
-            CommandCalibTonMode = new Commands(ExecuteCmdCalibTonMode, CanExecuteCmdAlwaysTrue);
+            CommandCalibTonMode = new Commands(ExecuteCmdCalibTonMode, CanExecuteCmdIsConnected);
             CommandCalibTon = new Commands(ExecuteCmdCalibTon, CanExecuteCmdCalibTonExclusive);
             CommandCalibSetThc = new Commands(ExecuteCmdSetTHC, CanExecute_CalibrationModeTone);
             CommandCalibSetRepStak = new Commands(ExecuteCmdCalibSetRepStak, CanExecute_CalibrationModeTone);
@@ -605,21 +605,21 @@ namespace WindGUIv4.LOGIC
             CommandCalibChirpManual = new Commands(ExecuteCmdCalibChirp, CanExecuteCalibChirpManual);
             CommandCalibSetIParamBank = new Commands(ExecuteCmdCalibSetIParamBank, CanExecuteCalibChirpIParamCopied);
             CommandCalibSetIParamSingle = new Commands(ExecuteCmdCalibSetIParamSingle, CanExecuteCalibChirpIParamCopied);
-            CommandRouteImport = new Commands(ExecuteCmdRouteImport, CanExecuteCmdAlwaysTrue);
-            CommandRouteExport = new Commands(ExecuteCmdRouteExport, CanExecuteCmdAlwaysTrue);
+            CommandRouteImport = new Commands(ExecuteCmdRouteImport, CanExecuteCmdIsConnected);
+            CommandRouteExport = new Commands(ExecuteCmdRouteExport, CanExecuteCmdIsConnected);
             CommandSoloMute = new Commands(ExecuteCmdSoloMute, CanExecuteCmdIsSoloMute);
             CommandRouteUpload = new Commands(ExecuteCmdRouteUpload, CanExecuteCmdIsRoutingUpload);
             CommandRouteDownload = new Commands(ExecuteCmdRouteDownload, CanExecuteCmdIsRoutingDownload);
             CommandRouteNew = new Commands(ExecuteCmdRouteNew, CanExecuteCmdRouteNew);
-            CommandCmdFileSave = new Commands(ExecuteCmdFileSave, CanExecuteCmdAlwaysTrue);
-            CommandCmdFileAbort = new Commands(ExecuteCmdFileAbort, CanExecuteCmdAlwaysTrue);
-            CommandOpenCommandFile = new Commands(ExecuteCmdOpenCmdFile, CanExecuteCmdAlwaysTrue);
+            CommandCmdFileSave = new Commands(ExecuteCmdFileSave, CanExecuteCmdIsConnected);
+            CommandCmdFileAbort = new Commands(ExecuteCmdFileAbort, CanExecuteCmdIsConnected);
+            CommandOpenCommandFile = new Commands(ExecuteCmdOpenCmdFile, CanExecuteCmdIsConnected);
             CommandRouteAdd = new Commands(ExecuteCmdRouteAdd, CanExecuteCmdRouteAdd);
             CommandRouteDelete = new Commands(ExecuteCmdRouteDelete, CanExecuteCmdRouteChange);
             CommandRouteDuplicate = new Commands(ExecuteCmdRouteDuplicate, CanExecuteCmdRouteDuplicate);
             CommandRouteCopy = new Commands(ExecuteCmdRouteCopy, CanExecuteCmdRouteChange);
-            CommandGridCheckBox = new Commands(ExecuteCmdGridCheckBox, CanExecuteCmdAlwaysTrue);
-            CommandConfigurationPageCopy = new Commands(ExecuteCmdConfCopy, CanExecuteCmdAlwaysTrue);
+            CommandGridCheckBox = new Commands(ExecuteCmdGridCheckBox, CanExecuteCmdIsConnected);
+            CommandConfigurationPageCopy = new Commands(ExecuteCmdConfCopy, CanExecuteCmdIsConnected);
             CommandConfigurationPageInsert = new Commands(ExecuteCmdConfInsert, CanExecuteCmdConfInsert);
         }
         #endregion
@@ -1645,25 +1645,25 @@ namespace WindGUIv4.LOGIC
         /// C→As, D→Ad, E→Ti, F→Tr, G→Ts, H→Td. Visibility is the one computed for the current
         /// pipe's bank, even when this is applied to other banks.
         /// </summary>
-        private void whichIsrdParamToCopy(int pipeNo, paramDataSet _localCopy)
+        private void whichIsrdParamToCopy(int pipeNo, paramDataSet localCopy)
         {
             if (_controlVisible.A == false)
-            { _localCopy.pdTi = _parameterList[pipeNo].pdTi; _localCopy.pdTd = _parameterList[pipeNo].pdTd; }
+            { localCopy.pdTi = _parameterList[pipeNo].pdTi; localCopy.pdTd = _parameterList[pipeNo].pdTd; }
             else
             {
-                if (_copySettings.getISRDcopy('E') == false) _localCopy.pdTi = _parameterList[pipeNo].pdTi;
-                if (_copySettings.getISRDcopy('H') == false) _localCopy.pdTd = _parameterList[pipeNo].pdTd;
+                if (_copySettings.getISRDcopy('E') == false) localCopy.pdTi = _parameterList[pipeNo].pdTi;
+                if (_copySettings.getISRDcopy('H') == false) localCopy.pdTd = _parameterList[pipeNo].pdTd;
             }
-            if ((_controlVisible.B == false) || (_copySettings.getISRDcopy('A') == false)) _localCopy.pdAi = _parameterList[pipeNo].pdAi;
-            if (_controlVisible.C == false) { _localCopy.pdAr = _parameterList[pipeNo].pdAr; _localCopy.pdTr = _parameterList[pipeNo].pdTr; }
+            if ((_controlVisible.B == false) || (_copySettings.getISRDcopy('A') == false)) localCopy.pdAi = _parameterList[pipeNo].pdAi;
+            if (_controlVisible.C == false) { localCopy.pdAr = _parameterList[pipeNo].pdAr; localCopy.pdTr = _parameterList[pipeNo].pdTr; }
             else
             {
-                if (_copySettings.getISRDcopy('B') == false) _localCopy.pdAr = _parameterList[pipeNo].pdAr;
-                if (_copySettings.getISRDcopy('F') == false) _localCopy.pdTr = _parameterList[pipeNo].pdTr;
+                if (_copySettings.getISRDcopy('B') == false) localCopy.pdAr = _parameterList[pipeNo].pdAr;
+                if (_copySettings.getISRDcopy('F') == false) localCopy.pdTr = _parameterList[pipeNo].pdTr;
             }
-            if ((_controlVisible.D == false) || (_copySettings.getISRDcopy('C') == false)) _localCopy.pdAs = _parameterList[pipeNo].pdAs;
-            if ((_controlVisible.E == false) || (_copySettings.getISRDcopy('G') == false)) _localCopy.pdTs = _parameterList[pipeNo].pdTs;
-            if ((_controlVisible.F == false) || (_copySettings.getISRDcopy('D') == false)) _localCopy.pdAd = _parameterList[pipeNo].pdAd;
+            if ((_controlVisible.D == false) || (_copySettings.getISRDcopy('C') == false)) localCopy.pdAs = _parameterList[pipeNo].pdAs;
+            if ((_controlVisible.E == false) || (_copySettings.getISRDcopy('G') == false)) localCopy.pdTs = _parameterList[pipeNo].pdTs;
+            if ((_controlVisible.F == false) || (_copySettings.getISRDcopy('D') == false)) localCopy.pdAd = _parameterList[pipeNo].pdAd;
         }
         public void ExecuteCmdCopyToSinglePipe(object parameter)
         {
@@ -1713,41 +1713,41 @@ namespace WindGUIv4.LOGIC
             // change inside the loop, so every field taken from a target pipe is overwritten again
             // for the next pipe.
             paramDataSet localCopy = _copyParamSet.Clone();
-            int pipeStrt = _data._network.CurrentPipe / 12;
+            int bankNo = _data._network.CurrentPipe / 12;
             for (int i = 0; i < 12; i++)
             {
                 // A false CopySelect flag means that group is not pasted, and the target keeps its
                 // own values.
                 if (_copySettings.CopySelect.A == false)       //copy ISRD
                 {
-                    localCopy.pdAi = _parameterList[(pipeStrt * 12) + i].pdAi;
-                    localCopy.pdAr = _parameterList[(pipeStrt * 12) + i].pdAr;
-                    localCopy.pdAs = _parameterList[(pipeStrt * 12) + i].pdAs;
-                    localCopy.pdAd = _parameterList[(pipeStrt * 12) + i].pdAd;
-                    localCopy.pdTi = _parameterList[(pipeStrt * 12) + i].pdTi;
-                    localCopy.pdTr = _parameterList[(pipeStrt * 12) + i].pdTr;
-                    localCopy.pdTs = _parameterList[(pipeStrt * 12) + i].pdTs;
-                    localCopy.pdTd = _parameterList[(pipeStrt * 12) + i].pdTd;
-                }else whichIsrdParamToCopy((pipeStrt * 12) + i, localCopy);
+                    localCopy.pdAi = _parameterList[(bankNo * 12) + i].pdAi;
+                    localCopy.pdAr = _parameterList[(bankNo * 12) + i].pdAr;
+                    localCopy.pdAs = _parameterList[(bankNo * 12) + i].pdAs;
+                    localCopy.pdAd = _parameterList[(bankNo * 12) + i].pdAd;
+                    localCopy.pdTi = _parameterList[(bankNo * 12) + i].pdTi;
+                    localCopy.pdTr = _parameterList[(bankNo * 12) + i].pdTr;
+                    localCopy.pdTs = _parameterList[(bankNo * 12) + i].pdTs;
+                    localCopy.pdTd = _parameterList[(bankNo * 12) + i].pdTd;
+                }else whichIsrdParamToCopy((bankNo * 12) + i, localCopy);
 
                 if (_copySettings.CopySelect.B == false)       //copy velocity
                 {
-                    localCopy.pdVelMin = _parameterList[(pipeStrt * 12) + i].pdVelMin;
-                    localCopy.pdVelMax = _parameterList[(pipeStrt * 12) + i].pdVelMax;
+                    localCopy.pdVelMin = _parameterList[(bankNo * 12) + i].pdVelMin;
+                    localCopy.pdVelMax = _parameterList[(bankNo * 12) + i].pdVelMax;
                 }
                 if (_copySettings.CopySelect.C == false)       //copy stacatto repetition
                 {
-                    localCopy.pdStak = _parameterList[(pipeStrt * 12) + i].pdStak;
-                    localCopy.pdRepi = _parameterList[(pipeStrt * 12) + i].pdRepi;
+                    localCopy.pdStak = _parameterList[(bankNo * 12) + i].pdStak;
+                    localCopy.pdRepi = _parameterList[(bankNo * 12) + i].pdRepi;
                 }
                 if (_copySettings.CopySelect.D == false)       //copy dynamic
                 {
-                    localCopy.pdRamp = _parameterList[(pipeStrt * 12) + i].pdRamp;
-                    localCopy.pdDamp = _parameterList[(pipeStrt * 12) + i].pdDamp;
+                    localCopy.pdRamp = _parameterList[(bankNo * 12) + i].pdRamp;
+                    localCopy.pdDamp = _parameterList[(bankNo * 12) + i].pdDamp;
                 }
                 // A clone is stored so that list entries never share one object.
-                _parameterList[(pipeStrt * 12) + i] = localCopy.Clone();
-                _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_ALL_SINGLE_PIPE, 'W', singlePipeParamToString((pipeStrt * 12) + i, HasExtendedParameters), 50);
+                _parameterList[(bankNo * 12) + i] = localCopy.Clone();
+                _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_ALL_SINGLE_PIPE, 'W', singlePipeParamToString((bankNo * 12) + i, HasExtendedParameters), 50);
 
             }
             updateView(_data._network.CurrentPipe);
@@ -1889,7 +1889,7 @@ namespace WindGUIv4.LOGIC
         /// before sending the data to the module
         /// </summary>
         /// <param name="data"></param>
-        private void sendBoolPropertyToModul(boolProperty data, EnumWind.eWindData _enum)
+        private void sendBoolPropertyToModul(boolProperty data, EnumWind.eWindData command)
         {
             // Flags A..H map to bits 0..7, so the value sent is 0..255. Example: A and C set gives
             // 1 + 4 = 5.
@@ -1939,7 +1939,7 @@ namespace WindGUIv4.LOGIC
                         break;
                 }
             }
-            _NetWork.dataTransfer(_enum, 'W', 1, netTx, 0, 0, 5);
+            _NetWork.dataTransfer(command, 'W', 1, netTx, 0, 0, 5);
         }
 
         /// <summary>
@@ -2032,7 +2032,7 @@ namespace WindGUIv4.LOGIC
                 _update.dynamicStatus = true;
             }
         }
-        public bool CanExecuteCmdAlwaysTrue(object parameter)
+        public bool CanExecuteCmdIsConnected(object parameter)
         {
             return _update.isConnected;
         }
@@ -2433,12 +2433,12 @@ namespace WindGUIv4.LOGIC
         /// <param name="ipList"></param>
         /// <param name="mod"></param>
         /// <param name="dyno"></param>
-        /// <param name="_reducedDataMode6"></param>
+        /// <param name="uniDecoderMode"></param>
         /// <param name="tabVis"></param>
         public ModulViewModel(velo velData, boolProperty allNotesOff, boolProperty noteOffStrict, boolProperty extM,
         boolProperty follow, boolProperty sliderVis,
         boolProperty imgSlidVis_1, boolProperty imgSlidVis_2, thc THC, bankAndPipeStr text,
-        ObservableCollection<paramDataSet> paramData, ObservableCollection<string> ipList, modus mod, @dynamic dyno, ruleDataGrid _reducedDataMode6, boolProperty tabVis)
+        ObservableCollection<paramDataSet> paramData, ObservableCollection<string> ipList, modus mod, @dynamic dyno, ruleDataGrid uniDecoderMode, boolProperty tabVis)
         {
             InitCommands();
             // HasExtendedParameters is not set here, so the timing maxima stay as listed until the
@@ -2476,7 +2476,7 @@ namespace WindGUIv4.LOGIC
             _modus = mod;
             _ipAddr = ipList;
             _parameterList = paramData;
-            _privateMod = _reducedDataMode6;
+            _privateMod = uniDecoderMode;
             _nOffS = noteOffStrict;
             _ano = allNotesOff;
             _thc = THC;
@@ -2529,11 +2529,11 @@ namespace WindGUIv4.LOGIC
             }
         }
         // Create the OnPropertyChanged method to raise the event
-        private void OnPropertyChanged(string pipeNo)
+        private void OnPropertyChanged(string propertyName)
         {
             if (PropertyChanged != null)
             {
-                PropertyChanged(this, new PropertyChangedEventArgs(pipeNo));
+                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
         }
         private void OnEventConnectLost(string data)

@@ -140,13 +140,13 @@ namespace WindGUIv4.VIEWS
                 // the value shown as Ar, bits 16-23 the velocity, bits 24-30 the pipe number.
                 // Example: 0x05400123 gives pipe 5, velocity 0x40 = 64, value 0x0123 = 291.
                 int tmpValue = int.Parse(e.PropertyName);
-                int hp2 = tmpValue & 0x0000FFFF;
-                int velo2 = tmpValue & 0x00FF0000;
-                velo2 /= 0x00010000;
+                int hp = tmpValue & 0x0000FFFF;
+                int velo = tmpValue & 0x00FF0000;
+                velo /= 0x00010000;
                 // The mask stops at bit 30, so bit 31 (the sign bit) never reaches the pipe number
-                // and pipeNo2 stays in 0-127.
-                int pipeNo2 = tmpValue & 0x7F000000;
-                pipeNo2 /= 0x01000000;
+                // and pipeNo stays in 0-127.
+                int pipeNo = tmpValue & 0x7F000000;
+                pipeNo /= 0x01000000;
                 // The same three-way split is used by pipePlayed: chirp calibration moves the
                 // current pipe and writes the value into the shown Ar, follow mode moves the
                 // current pipe and the velocity display, otherwise only the velocity display
@@ -157,28 +157,28 @@ namespace WindGUIv4.VIEWS
                     // changed on the UI thread through Dispatcher.Invoke.
                     this.Dispatcher.Invoke(() =>
                     {
-                        _ViewModel._data._network.CurrentPipe = pipeNo2;
-                        _ViewModel._para.pdAr = hp2;
-                        _ViewModel._velo.playedPipe = pipeNo2;
-                        _ViewModel._text.setNumber(pipeNo2);
+                        _ViewModel._data._network.CurrentPipe = pipeNo;
+                        _ViewModel._para.pdAr = hp;
+                        _ViewModel._velo.playedPipe = pipeNo;
+                        _ViewModel._text.setNumber(pipeNo);
                     });
                 }
                 else if (_ViewModel._followOut.A)
                 {
                     this.Dispatcher.Invoke(() =>
                     {
-                        _ViewModel._text.setNumber(pipeNo2);
-                        _ViewModel._velo.playedVel = velo2;
-                        _ViewModel._velo.playedPipe = pipeNo2;
-                        _ViewModel._data._network.CurrentPipe = pipeNo2;
+                        _ViewModel._text.setNumber(pipeNo);
+                        _ViewModel._velo.playedVel = velo;
+                        _ViewModel._velo.playedPipe = pipeNo;
+                        _ViewModel._data._network.CurrentPipe = pipeNo;
                     });
                 }
                 else
                 {
                     this.Dispatcher.Invoke(() =>
                     {
-                        _ViewModel._velo.playedVel = velo2;
-                        _ViewModel._velo.playedPipe = pipeNo2;
+                        _ViewModel._velo.playedVel = velo;
+                        _ViewModel._velo.playedPipe = pipeNo;
                     });
                 }
             }
@@ -355,7 +355,7 @@ namespace WindGUIv4.VIEWS
         /// at least 8. Example: "x_y_2_2_12" passes, turns on both features and, since 12 &gt; 11,
         /// shows the global all-notes-off option.
         /// </summary>
-        private (bool version_OK, string resourceLocator) firmwareCheck(string FW)
+        private (bool version_OK, string reasonText) firmwareCheck(string FW)
         {
             string[] arr = FW.Split('_');
 
@@ -521,7 +521,7 @@ namespace WindGUIv4.VIEWS
         /// Sets A-H from bits 0-7 in turn, so bit 0 maps to A and bit 7 to H. Every flag is
         /// written, cleared ones included, so the old state never remains.
         /// </summary>
-        private void getBoolPropFromInt32(boolProperty _class, int iData)
+        private void getBoolPropFromInt32(boolProperty data, int iData)
         {
             for (int i = 0; i < 8; i++)
             {
@@ -530,28 +530,28 @@ namespace WindGUIv4.VIEWS
                     switch (i)
                     {
                         case 0:
-                            _class.A = true;
+                            data.A = true;
                             break;
                         case 1:
-                            _class.B = true;
+                            data.B = true;
                             break;
                         case 2:
-                            _class.C = true;
+                            data.C = true;
                             break;
                         case 3:
-                            _class.D = true;
+                            data.D = true;
                             break;
                         case 4:
-                            _class.E = true;
+                            data.E = true;
                             break;
                         case 5:
-                            _class.F = true;
+                            data.F = true;
                             break;
                         case 6:
-                            _class.G = true;
+                            data.G = true;
                             break;
                         case 7:
-                            _class.H = true;
+                            data.H = true;
                             break;
                         default:
                             break;
@@ -562,28 +562,28 @@ namespace WindGUIv4.VIEWS
                     switch (i)
                     {
                         case 0:
-                            _class.A = false;
+                            data.A = false;
                             break;
                         case 1:
-                            _class.B = false;
+                            data.B = false;
                             break;
                         case 2:
-                            _class.C = false;
+                            data.C = false;
                             break;
                         case 3:
-                            _class.D = false;
+                            data.D = false;
                             break;
                         case 4:
-                            _class.E = false;
+                            data.E = false;
                             break;
                         case 5:
-                            _class.F = false;
+                            data.F = false;
                             break;
                         case 6:
-                            _class.G = false;
+                            data.G = false;
                             break;
                         case 7:
-                            _class.H = false;
+                            data.H = false;
                             break;
                         default:
                             break;
@@ -799,9 +799,9 @@ namespace WindGUIv4.VIEWS
                             string reasonText = "";
                             bool firmwareIsOk = false;
 
-                            (bool version_OK, string resourceLocator) tmp = firmwareCheck(data);
+                            (bool version_OK, string reasonText) tmp = firmwareCheck(data);
                             firmwareIsOk = tmp.version_OK;
-                            reasonText = tmp.resourceLocator;
+                            reasonText = tmp.reasonText;
 
                             if (!firmwareIsOk)
                             {
@@ -1074,12 +1074,12 @@ namespace WindGUIv4.VIEWS
                     try
                     {
                         int max = int.Parse(pos[1]);
-                        int pos2 = int.Parse(pos[2]);
+                        int progress = int.Parse(pos[2]);
 
                         this.Dispatcher.Invoke(() =>
                         {
                             _ViewModel._update.ProgressBarMaximum = max;
-                            _ViewModel._update.ProgressBarValue = pos2;
+                            _ViewModel._update.ProgressBarValue = progress;
                         });
                     }
                     catch (System.Exception) { }

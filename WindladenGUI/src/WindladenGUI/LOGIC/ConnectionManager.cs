@@ -726,15 +726,15 @@ namespace WindladenGUI.LOGIC
                             Content = data.IpModulInfo
                         
                     };
-                    TabItem test = new TabItem();
-                    test.ToolTip = selectedModulToolTip;
-                    test.Header = data.IpModulInfo;
-                    test.Content = ModulTab;
+                    TabItem tabItem = new TabItem();
+                    tabItem.ToolTip = selectedModulToolTip;
+                    tabItem.Header = data.IpModulInfo;
+                    tabItem.Content = ModulTab;
                     // The new tab starts collapsed. The disconnect branch finds it again by
                     // comparing its header with the address.
-                    test.Visibility = Visibility.Collapsed;
-                    test.IsTabStop = false;
-                    TabItemList.Add(test);
+                    tabItem.Visibility = Visibility.Collapsed;
+                    tabItem.IsTabStop = false;
+                    TabItemList.Add(tabItem);
                  
                 }else if(header.ElementAt(0) == 'D')
                 {
