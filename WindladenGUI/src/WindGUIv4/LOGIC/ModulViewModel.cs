@@ -961,7 +961,7 @@ namespace WindGUIv4.LOGIC
                 _RoutingTable[i].dgRoutingNumber = (i + 1).ToString();
             }
             // 64 is the table capacity. Adding stays locked until a row is removed.
-            if (_RoutingTable.Count() >= 64)
+            if (_RoutingTable.Count() >= (int)windladeEnums.EWINDMODUL.E_NROFRULES)
             {
                 _allowToAddRoute = false;
             }
@@ -988,14 +988,14 @@ namespace WindGUIv4.LOGIC
         /// </summary>
         private void addRules(ruleDataGrid newData)
         {
-            if (_RoutingTable.Count() < 64)
+            if (_RoutingTable.Count() < (int)windladeEnums.EWINDMODUL.E_NROFRULES)
             {
                 _RoutingTable.Add(newData);
                 int cnt = _RoutingTable.Count;
                 _RoutingTable[cnt - 1].dgRoutingNumber = cnt.ToString();
                 _RoutingTable[cnt - 1].dgChecked = false;
             } 
-            if (_RoutingTable.Count() >= 64)
+            if (_RoutingTable.Count() >= (int)windladeEnums.EWINDMODUL.E_NROFRULES)
             {
                 _allowToAddRoute = false;
             }
@@ -1233,7 +1233,7 @@ namespace WindGUIv4.LOGIC
             _RoutingTable.Clear();
             for (int i = 0; i < list.Count; i++)
             {
-                if (i >= 64)
+                if (i >= (int)windladeEnums.EWINDMODUL.E_NROFRULES)
                 {
                     _allowToAddRoute = false;
                 }
@@ -1263,7 +1263,7 @@ namespace WindGUIv4.LOGIC
                     dataGridRow.dgChecked = false;
                     _RoutingTable.Add(dataGridRow.copy());
 
-                    if (_RoutingTable.Count() >= 64)
+                    if (_RoutingTable.Count() >= (int)windladeEnums.EWINDMODUL.E_NROFRULES)
                     {
                         _allowToAddRoute = false;
                     }
@@ -1779,7 +1779,7 @@ namespace WindGUIv4.LOGIC
                 // after a 2 s pause.
                 Task.Run(() =>
                 {
-                    for (int i = 0; i < 96; i++)
+                    for (int i = 0; i < (int)windladeEnums.EWINDMODUL.E_WNROFPIPES; i++)
                     {
                         paramDataSet localCopy = _copyParamSet.Clone();
                         if (_copySettings.CopySelect.A == false)       //copy ISRD
@@ -2003,7 +2003,7 @@ namespace WindGUIv4.LOGIC
                 sendBoolPropertyToModul(_nOffS, EnumWind.eWindData.E_CONFIG_NOTESTRICT);
                 Task.Run(() =>
                 {
-                    for (int i = 0; i < 96; i++)
+                    for (int i = 0; i < (int)windladeEnums.EWINDMODUL.E_WNROFPIPES; i++)
                     {
                         _NetWork.dataTransfer(EnumWind.eWindData.E_PARAM_ALL_SINGLE_PIPE, 'W', singlePipeParamToString(i, HasExtendedParameters), 40);
                     }
@@ -2061,7 +2061,7 @@ namespace WindGUIv4.LOGIC
             int pipeNumber = _data._network.CurrentPipe, pipeBank = 0;
             int act_pipe = pipeNumber + incPip;
 
-            if (act_pipe >= 96)
+            if (act_pipe >= (int)windladeEnums.EWINDMODUL.E_WNROFPIPES)
             {
                 pipeBank = 0;
                 act_pipe = 0;
@@ -2408,7 +2408,7 @@ namespace WindGUIv4.LOGIC
 
         private void SetParamSettings()
         {
-            for (int i = 0; i < 96; i++)
+            for (int i = 0; i < (int)windladeEnums.EWINDMODUL.E_WNROFPIPES; i++)
             {
                 paramDataSet param = new paramDataSet(i);
                 _parameterList.Add(param);

@@ -337,7 +337,7 @@ namespace WindGUIv4.VIEWS
 
                 // At 64 rows or more no further routes are allowed, so 64 is the table capacity
                 // the code assumes.
-                if (_ViewModel._RoutingTable.Count >= 64)
+                if (_ViewModel._RoutingTable.Count >= (int)windladeEnums.EWINDMODUL.E_NROFRULES)
                 {
                     _isAllowedToAddRoute = false;
                 }
@@ -1149,7 +1149,7 @@ namespace WindGUIv4.VIEWS
                         _ViewModel._NetWork.dataTransfer(eWindData.E_CONFIG_ALLNOTESOFF, 'R', 0, 0, 0, 0, 10);
                         _ViewModel._NetWork.dataTransfer(eWindData.E_CONFIG_THC, 'R', 0, 0, 0, 0, 10); 
 
-                        for (int i = 0; i < 96; i++)
+                        for (int i = 0; i < (int)windladeEnums.EWINDMODUL.E_WNROFPIPES; i++)
                         {
                             _ViewModel._NetWork.dataTransfer(eWindData.E_PARAM_ALL_SINGLE_PIPE, 'R', i, 0, 0, 0, 10);
                         }

@@ -428,7 +428,7 @@ namespace WindladenGUI.LOGIC
             // This is persisted before the confirmation, so it is saved even when the user
             // declines the scan.
             ConnectedOnce = true;
-            Logger.Add(new LogEntry { Timestamp = ((DateTime.Now.Ticks - ticks) / 10000000f), Message = "Netzwerk wird nach Modulen durchsucht..." });
+            Logger.Add(new LogEntry { Timestamp = ((DateTime.Now.Ticks - ticks) / (float)TimeSpan.TicksPerSecond), Message = "Netzwerk wird nach Modulen durchsucht..." });
             bool IsConnected = false;
             for (int i = 0; i < ModulList.Count; i++)
             {
