@@ -122,8 +122,6 @@ namespace WindGUIv4.VIEWS
         public NewRuleWindow(ruleDataGrid data, bool isExtended)
         {
 
-            _data = new ruleDataGrid();
-            _origData = new ruleDataGrid();
             // The original reference is kept so an abort in service mode can write into it, while
             // edits go to a copy bound as DataContext.
             _origData = data;
@@ -137,9 +135,7 @@ namespace WindGUIv4.VIEWS
 
         public NewRuleWindow(ruleDataGrid data, bool isExtended, bool isService, bool isCalib)
         {
-            _data = new ruleDataGrid();
             _data = data.copy();
-           _origData = new ruleDataGrid();
             _origData = data;
 
             InitializeComponent();
@@ -195,22 +191,22 @@ namespace WindGUIv4.VIEWS
             returnData = _data.copy(); 
         }
 
-        private void saveDataToStruct(ruleDataGrid tmp)
+        private void saveDataToStruct(ruleDataGrid target)
         {
-            tmp.dgStopPort = tbRegPort.Text;
-            tmp.dgStopChn = tbRegChn.Text;
-            tmp.dgStopNote = tbRegNote.Text;
-            tmp.dgRecvPort = tbRecvPort.Text;
-            tmp.dgRecvChn = tbRecvChn.Text;
-            tmp.dgStartNote = tbStartNote.Text;
-            tmp.dgEndNote = tbEndNote.Text;
-            tmp.dgStartBank = tbStartBank.Text;
-            tmp.dgEndBank = tbEndBank.Text;
-            tmp.dgFirstOut = tbFirstOut.Text;
-            tmp.dgTransposition = tbTransp.Text;
-            tmp.dgPlayMode = tbPlayMode.Text;
-            tmp.dgComment = tbComment.Text;
-            tmp.dgChecked = false;
+            target.dgStopPort = tbRegPort.Text;
+            target.dgStopChn = tbRegChn.Text;
+            target.dgStopNote = tbRegNote.Text;
+            target.dgRecvPort = tbRecvPort.Text;
+            target.dgRecvChn = tbRecvChn.Text;
+            target.dgStartNote = tbStartNote.Text;
+            target.dgEndNote = tbEndNote.Text;
+            target.dgStartBank = tbStartBank.Text;
+            target.dgEndBank = tbEndBank.Text;
+            target.dgFirstOut = tbFirstOut.Text;
+            target.dgTransposition = tbTransp.Text;
+            target.dgPlayMode = tbPlayMode.Text;
+            target.dgComment = tbComment.Text;
+            target.dgChecked = false;
         }
         private void AllowToAdd_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
