@@ -75,20 +75,20 @@ namespace WindladenGUI
                 // result is "C3".
                 int oct = no / 12;
                 int pipe = no % 12;
-                string temp = ((char)(oct + 65)).ToString() + (pipe + 1).ToString();
+                string bankAndPipe = ((char)(oct + 65)).ToString() + (pipe + 1).ToString();
                 // The culture name is compared exactly, so "en-US" or "en-GB" fall to the default
                 // branch. Here the default branch gives the German text.
                 string culture = Thread.CurrentThread.CurrentUICulture.ToString();
                 switch (culture)
                 {
                     case "de-DE":
-                        Info = "Einstellungen " + temp + " von IP:\n" + Ip + " kopiert";
+                        Info = "Einstellungen " + bankAndPipe + " von IP:\n" + Ip + " kopiert";
                         break;
                     case "en":
-                        Info = temp + " settings copied from IP:\n" + Ip;
+                        Info = bankAndPipe + " settings copied from IP:\n" + Ip;
                         break;
                     default:
-                        Info = "Einstellungen " + temp + " von IP:\n" + Ip + " kopiert";
+                        Info = "Einstellungen " + bankAndPipe + " von IP:\n" + Ip + " kopiert";
                         break;
 
                 }

@@ -742,13 +742,13 @@ namespace WindladenGUI.LOGIC
                     
                     for (int i = 0; i < TabItemList.Count; i++)
                     {
-                        TabItem tmp = TabItemList.ElementAt(i);
+                        TabItem tabItem = TabItemList.ElementAt(i);
                         // The overview header never equals an address, so only module tabs reach
                         // this cast. It requires the content to be UC_ModuleTab with a
                         // ModulViewModel as its DataContext.
-                        if(tmp.Header.ToString() == data.IpModulInfo) {
-                            ((WindGUIv4.LOGIC.ModulViewModel)((UC_ModuleTab)tmp.Content).DataContext).ExecuteCmdDisConnect(sender);
-                            TabItemList.Remove(tmp);
+                        if(tabItem.Header.ToString() == data.IpModulInfo) {
+                            ((WindGUIv4.LOGIC.ModulViewModel)((UC_ModuleTab)tabItem.Content).DataContext).ExecuteCmdDisConnect(sender);
+                            TabItemList.Remove(tabItem);
                         }
                     }
                     

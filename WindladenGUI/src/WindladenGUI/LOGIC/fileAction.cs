@@ -24,10 +24,10 @@ namespace WindladenGUI.LOGIC
             System.Environment.SpecialFolder.Personal);
             if (openFileDialog.ShowDialog() == true)
             {
-                string _list = openFileDialog.FileName;
+                string fileName = openFileDialog.FileName;
                 try
                 {
-                    WindGUIv4.UTILITIES.CsvFileReader reader = new WindGUIv4.UTILITIES.CsvFileReader(File.Open(_list, FileMode.Open));
+                    WindGUIv4.UTILITIES.CsvFileReader reader = new WindGUIv4.UTILITIES.CsvFileReader(File.Open(fileName, FileMode.Open));
                     WindGUIv4.UTILITIES.CsvRow row = new WindGUIv4.UTILITIES.CsvRow();
                     List<string> dataArray = new List<string>();
                     if (reader != null)
@@ -48,21 +48,21 @@ namespace WindladenGUI.LOGIC
 
                         foreach (var _value in dataArray)
                         {
-                            string[] test = _value.Split(';');
+                            string[] fields = _value.Split(';');
                             // Keys are matched exactly. The '#' comment lines written by saveRules
                             // and any unknown keys fall through and are ignored.
-                            if (test.ElementAt(0) == "RULE")
+                            if (fields.ElementAt(0) == "RULE")
                             {
-                                List<string> _tmpList = new List<string>();
+                                List<string> ruleFields = new List<string>();
                                 // The key is dropped, so each rule list starts with the SP column.
                                 // The number of fields is not checked.
-                                for (int i = 1, j = test.Length; i < j; i++)
+                                for (int i = 1, j = fields.Length; i < j; i++)
                                 {
-                                    _tmpList.Add(test.ElementAt(i));
+                                    ruleFields.Add(fields.ElementAt(i));
                                 }
-                                dataRules.Add(_tmpList);
+                                dataRules.Add(ruleFields);
                             }
-                            else if (test.ElementAt(0) == "THC")
+                            else if (fields.ElementAt(0) == "THC")
                             {
                                 int _temp = 0;
                                 // Reads exactly fields 1 to 8. A shorter line throws and the load
@@ -70,17 +70,17 @@ namespace WindladenGUI.LOGIC
                                 // line appends another 8 values.
                                 for (int i = 1; i < 9; i++)
                                 {
-                                    _temp = int.Parse(test.ElementAt(i));
+                                    _temp = int.Parse(fields.ElementAt(i));
                                     dataTHC.Add(_temp);
                                 }
                             }
-                            else if (test.ElementAt(0) == "NOTEOFF")
+                            else if (fields.ElementAt(0) == "NOTEOFF")
                             {
                                 for (int i = 1; i < 9; i++)
                                 {
                                     // Only the value 1 means true. Any other integer is false, and
                                     // a non-numeric field throws.
-                                    if (int.Parse(test.ElementAt(i)) == 1)
+                                    if (int.Parse(fields.ElementAt(i)) == 1)
                                     {
                                         dataAllNotesOff.Add(true);
                                     }
@@ -90,19 +90,19 @@ namespace WindladenGUI.LOGIC
                                     }
                                 }
                             }
-                            else if (test.ElementAt(0) == "PROJECT")
+                            else if (fields.ElementAt(0) == "PROJECT")
                             {
                                 // PROJECT, CHEST and VERSION keep their old value when absent. A
                                 // repeated key keeps the last one read.
-                                projNo = test.ElementAt(1);
+                                projNo = fields.ElementAt(1);
                             }
-                            else if (test.ElementAt(0) == "CHEST")
+                            else if (fields.ElementAt(0) == "CHEST")
                             {
-                                _name = test.ElementAt(1);
+                                _name = fields.ElementAt(1);
                             }
-                            else if (test.ElementAt(0) == "VERSION")
+                            else if (fields.ElementAt(0) == "VERSION")
                             {
-                                _routingVers = test.ElementAt(1);
+                                _routingVers = fields.ElementAt(1);
                             }
                         }
                     }
@@ -134,7 +134,7 @@ namespace WindladenGUI.LOGIC
             savefile.ShowDialog();
             if (savefile.FileName != null && savefile.FileName != "")
             {
-                string _list = savefile.FileName;
+                string fileName = savefile.FileName;
 
                 string stringToWrite = "";
                 stringToWrite += "# Project\n";
@@ -163,7 +163,7 @@ namespace WindladenGUI.LOGIC
                 }
                 stringToWrite += "\n";
                 // Lines end in '\n' only. WriteAllText replaces an existing file.
-                System.IO.File.WriteAllText(_list, stringToWrite);
+                System.IO.File.WriteAllText(fileName, stringToWrite);
             }
         }
         /// <summary>
@@ -172,19 +172,19 @@ namespace WindladenGUI.LOGIC
         public IList<paramDataSet> loadProgramSettings(IList<paramDataSet> _modulDataSet, modus modus, boolProperty noteStrict, boolProperty allNotesOff, ref bool isAllCorrect)
         {
             jsonData parameters = new LOGIC.jsonData(_modulDataSet, modus, noteStrict, allNotesOff);
-            OpenFileDialog savefile = new OpenFileDialog();
-            savefile.Filter = "json Dateien (*.json)|*.json|Alle Dateien (*.*)|*.*";
-            savefile.InitialDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-            savefile.Title = "Import";
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            openFileDialog.Filter = "json Dateien (*.json)|*.json|Alle Dateien (*.*)|*.*";
+            openFileDialog.InitialDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+            openFileDialog.Title = "Import";
             // The result is not checked. On cancel FileName is empty, so ReadAllText throws and
             // the catch reports isAllCorrect false with the set unchanged.
-            savefile.ShowDialog();
-            if (savefile.FileName != null)
+            openFileDialog.ShowDialog();
+            if (openFileDialog.FileName != null)
             {
-                string _list = savefile.FileName;
+                string fileName = openFileDialog.FileName;
                 try
                 {
-                    parameters = System.Text.Json.JsonSerializer.Deserialize<LOGIC.jsonData>(System.IO.File.ReadAllText(_list));
+                    parameters = System.Text.Json.JsonSerializer.Deserialize<LOGIC.jsonData>(System.IO.File.ReadAllText(fileName));
                     // Copied field by field into the caller's instance, since modus is not passed
                     // by ref. If the JSON has no modus, this line throws before anything is
                     // changed.
@@ -232,11 +232,11 @@ namespace WindladenGUI.LOGIC
             savefile.Title = "Export";
             if (savefile.ShowDialog() == true && savefile.FileName != null)
             {
-                string _list = savefile.FileName;
+                string fileName = savefile.FileName;
                 // The output is indented; loadProgramSettings reads it either way.
                 System.Text.Json.JsonSerializerOptions options = new System.Text.Json.JsonSerializerOptions{ WriteIndented = true };
                 string json = System.Text.Json.JsonSerializer.Serialize(parameters, options);
-                System.IO.File.WriteAllText(_list, json);
+                System.IO.File.WriteAllText(fileName, json);
             }
         }
         /// <summary>
@@ -244,19 +244,19 @@ namespace WindladenGUI.LOGIC
         /// </summary>
         public static void ImportIpList(System.Collections.ObjectModel.ObservableCollection<IpGridData> data)
         {
-            OpenFileDialog savefile = new OpenFileDialog();
-            savefile.Filter = "csv Dateien (*.csv)|*.csv|Alle Dateien (*.*)|*.*";
-            savefile.InitialDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-            savefile.Title = "IP Import";
-            savefile.ShowDialog();
-            if (savefile.FileName != null)
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            openFileDialog.Filter = "csv Dateien (*.csv)|*.csv|Alle Dateien (*.*)|*.*";
+            openFileDialog.InitialDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
+            openFileDialog.Title = "IP Import";
+            openFileDialog.ShowDialog();
+            if (openFileDialog.FileName != null)
             {
-                string _list = savefile.FileName;
+                string fileName = openFileDialog.FileName;
                 try
                 {
                     // The file is read whole before the grid is cleared, so a cancelled dialog
                     // (empty name) or a file that cannot be read leaves the grid as it was.
-                    var lines = File.ReadAllLines(_list);
+                    var lines = File.ReadAllLines(fileName);
                     data.Clear();
 
                     for (int i = 0, j = lines.Count(); i < j; i++)
