@@ -175,7 +175,7 @@ namespace ClassWindNet
         /// Matches on NetworkInterface.Id, not on the display name, and throws when no interface
         /// has that Id.
         /// </summary>
-        public static NetworkInterface GetNetworkIndexByName4(string targetInterfaceName)
+        public static NetworkInterface GetNetworkInterfaceById(string targetInterfaceName)
         {
             foreach (NetworkInterface intface in NetworkInterface.GetAllNetworkInterfaces())
             {
@@ -207,7 +207,7 @@ namespace ClassWindNet
                 }
 
 
-                int interfaceIndex = IPAddress.HostToNetworkOrder(GetNetworkIndexByName4(IpInterfaceUID).GetIPProperties().GetIPv4Properties().Index);
+                int interfaceIndex = IPAddress.HostToNetworkOrder(GetNetworkInterfaceById(IpInterfaceUID).GetIPProperties().GetIPv4Properties().Index);
                 UdpClient _udpTrigger = new UdpClient();
                 IPAddress groupAddress = IPAddress.Parse("225.0.0.37");
 
@@ -249,12 +249,12 @@ namespace ClassWindNet
         public List<string> DiscoverModules(string interfaceName)
         {
             IpInterfaceUID = interfaceName;
-            NetworkInterface tmp = GetNetworkIndexByName4(IpInterfaceUID);
+            NetworkInterface adapter = GetNetworkInterfaceById(IpInterfaceUID);
             // The last IPv4 unicast address of the interface wins. With none, IPInterfaceAddress
             // keeps its previous value.
-            foreach (UnicastIPAddressInformation uip in tmp.GetIPProperties().UnicastAddresses)
+            foreach (UnicastIPAddressInformation uip in adapter.GetIPProperties().UnicastAddresses)
             {
-                if ((tmp.Id == IpInterfaceUID) && (uip.Address.AddressFamily == AddressFamily.InterNetwork))
+                if ((adapter.Id == IpInterfaceUID) && (uip.Address.AddressFamily == AddressFamily.InterNetwork))
                     IPInterfaceAddress = uip.Address;
             }
 
@@ -313,11 +313,11 @@ namespace ClassWindNet
                 return (TcpClient)null;
             }, TaskContinuationOptions.ExecuteSynchronously);
 
-            var task2 = Task.WhenAny(connectTask, timeoutTask).Unwrap();
+            var connectOrTimeout = Task.WhenAny(connectTask, timeoutTask).Unwrap();
 
-            task2.Wait();
+            connectOrTimeout.Wait();
 
-            if (task2.Result != null)
+            if (connectOrTimeout.Result != null)
             {
                 return true;
             }
